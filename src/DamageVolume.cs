@@ -1,0 +1,77 @@
+using UnityEngine;
+
+public class DamageVolume : Photon.MonoBehaviour {
+
+    public GameObject volumePrefab;
+    int ownerID;
+
+    public int Damage = 50;
+    public int BackstabDamage = 100;
+
+   
+
+   
+
+    void Start () {
+
+    }
+	
+	// Update is called once per frame
+	void Update () {
+
+	}
+
+    void OnTriggerEnter(Collider other)
+    {
+
+        if (other.GetInstanceID() != ownerID && other.transform.tag == "Player")
+        {
+            Debug.Log("PLAYER HIT BY DAMAGE VOLUME");
+            HealthSystem temp = other.GetComponent<HealthSystem>();
+            if (temp != null)
+            {
+                if (BackstabDamage != 0)
+                {
+					float hitRotation = other.gameObject.transform.rotation.eulerAngles.y;
+					float attackerRotation = this.transform.parent.transform.parent.transform.rotation.eulerAngles.y;
+                    Debug.Log("HIT ROTATIONS: " + attackerRotation + " hit: " + hitRotation);
+                    float angleLimit = 20;
+                    float angleDiff = Mathf.DeltaAngle(hitRotation, attackerRotation);
+
+                    if (angleDiff >= -angleLimit && angleDiff <= angleLimit)
+                    {
+                        temp.GetComponent<PhotonView>().RPC("requestDamage", PhotonTargets.All, BackstabDamage);
+                        Debug.Log("BACKSTABBED");
+                    }
+                    else
+                    {
+                        temp.GetComponent<PhotonView>().RPC("requestDamage", PhotonTargets.All, Damage);
+                    }
+                }
+                else
+                {
+                    temp.GetComponent<PhotonView>().RPC("requestDamage", PhotonTargets.All, Damage);
+                }
+            }
+            this.gameObject.SetActive(false);
+        }
+    }
+
+
+    void OnTriggerStay(Collider other)
+    {
+    }
+
+    public void setOwner()
+    {
+        ownerID = this.transform.parent.GetInstanceID();
+    }
+
+    public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info) {
+        if (stream.isWriting) {
+        }
+    }
+
+
+
+}
