@@ -29,7 +29,7 @@ public class Lamp : Interactable
         if (lampLight)
         {
              // Each call flips the current state, so two calls arriving together cancel out.
-             lampLight.SetActive(!lampLight.GetActive());
+             lampLight.SetActive(!lampLight.activeSelf);
         }
     }
 
