@@ -47,7 +47,7 @@ namespace Example
             p.Add<Inventory>(i => i.inventoryGui = gui);
             p.Add<PassiveInventoryGUI>(g => g.slotTexture = Art.Slot);
             p.Add<ChatManager>();
-            p.Add<PlayerInfo>();
+            PlayerInfo info = p.Add<PlayerInfo>();
             HealthSystem health = p.Add<HealthSystem>();
             p.Add<HurtEffect>(h => { h.hurtEffectTexture = Art.Blood; h.hurtSound = Art.Hurt; });
             p.Add<Sanity>(s => { s.maxSanity = 100; s.barEmpty = Art.BarEmpty; s.barFilled = Art.BarFull; });
@@ -85,6 +85,7 @@ namespace Example
 
             view.ObservedComponents.Add(p.transform);
             view.ObservedComponents.Add(health);
+            view.ObservedComponents.Add(info);
             view.synchronization = ViewSynchronization.UnreliableOnChange;
             return p;
         }

@@ -30,9 +30,10 @@ public class ColorManager : MonoBehaviour {
     public Color getRandomColor()
     {
         int index = Random.Range(0, availableColors.Count);
+        Color color = availableColors[index];
         GetComponent<PhotonView>().RPC("removeColor", PhotonTargets.AllBuffered, index);
         Debug.Log("COLOR INDEX " + index);
-        return availableColors[index];
+        return color;
     }
 
     [RPC]
