@@ -1,6 +1,7 @@
 // Stand-in for the game engine's physics (UnityEngine), kept plain: axis-aligned bounds (rotation
 // ignored), bodies moved by gravity and velocity each physics step, trigger and collision
-// messages for overlapping pairs, bodies put back out of solid colliders, and ray casts.
+// messages for overlapping pairs, bodies put back out of solid colliders (sliding friction on the
+// ground), and ray casts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -162,6 +163,8 @@ namespace UnityEngine
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        /// <summary>Sliding friction of a body resting on something below it.</summary>
+        public static float friction = 0.6f;
         const float Touch = 1e-3f;
 
         /// <summary>One client's contacts and ignored pairs.</summary>
@@ -262,6 +265,12 @@ namespace UnityEngine
             r.transform.position += normal * depth;
             float into = Vector3.Dot(r.velocity, normal);
             if (into < 0) r.velocity -= normal * into;
+            if (normal.y > 0.5f)
+            {
+                Vector3 slide = new Vector3(r.velocity.x, 0, r.velocity.z);
+                float speed = slide.magnitude, loss = friction * gravity.magnitude * Time.fixedDeltaTime;
+                r.velocity -= speed <= loss ? slide : slide * (loss / speed);
+            }
         }
 
         static void SendTo(GameObject g, string message, object arg)

@@ -74,6 +74,14 @@ namespace UnityEngine
             finally { current = prev; }
         }
 
+        /// <summary>Reads something with this client current.</summary>
+        public T Run<T>(Func<T> read)
+        {
+            T result = default(T);
+            Run(() => { result = read(); });
+            return result;
+        }
+
         public IEnumerable<GameObject> Objects => objects.Where(g => !g.destroyed);
 
         /// <summary>Steps every client one frame, then advances the shared clock.</summary>
