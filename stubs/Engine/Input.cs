@@ -161,10 +161,20 @@ namespace UnityEngine
         static int fields;
         static string nextControlName, focused;
 
-        internal static void BeginFrame() { fields = 0; }
+        internal static void BeginFrame()
+        {
+            fields = 0;
+            color = contentColor = backgroundColor = Color.white;
+        }
 
-        internal static void Line(string kind, Rect? rect, string text) =>
-            World.current.Show(kind + (rect.HasValue ? " " + rect.Value : string.Empty) + (string.IsNullOrEmpty(text) ? string.Empty : " " + text));
+        /// <summary>One screen line: kind, rect, text, and the text's colour where it is not plain white.</summary>
+        internal static void Line(string kind, Rect? rect, string text)
+        {
+            Color c = new Color(color.r * contentColor.r, color.g * contentColor.g, color.b * contentColor.b, color.a * contentColor.a);
+            string tint = c == Color.white || string.IsNullOrEmpty(text) ? string.Empty :
+                $" (colour {c.r:0.##}, {c.g:0.##}, {c.b:0.##}{(c.a < 1 ? $", alpha {c.a:0.##}" : string.Empty)})";
+            World.current.Show(kind + (rect.HasValue ? " " + rect.Value : string.Empty) + (string.IsNullOrEmpty(text) ? string.Empty : " " + text) + tint);
+        }
 
         internal static string TexName(Texture t) => t == null ? string.Empty : "[" + t.name + "]";
 
