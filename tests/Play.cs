@@ -1,4 +1,5 @@
 // Test helpers: starts the example's game with several clients and drives it as a player would.
+using System.Collections.Generic;
 using System.Linq;
 using Example;
 using UnityEngine;
@@ -11,8 +12,9 @@ static class Play
     /// <summary>Clients in the lobby; client 1 creates a room for MAX players, the others join it.</summary>
     public static World[] Room(int clients = 2, int max = 2)
     {
+        var log = Debug.output;
         World[] w = Host.Start(clients);
-        Debug.output = System.IO.TextWriter.Null;
+        Debug.output = log;
         ChatManager.usingChat = false;
         Host.Wait(2);
         w[0].input.Type(2, max.ToString());
@@ -73,10 +75,17 @@ static class Play
 
     public static bool Shows(World w, string text) => w.screen.Any(l => l.Contains(text));
 
-    public static void Press(World w, KeyCode key, int frames = 1)
+    /// <summary>Holds a key for some frames and one more; returns every screen line of those frames.</summary>
+    public static List<string> Press(World w, KeyCode key, int frames = 1)
     {
         w.input.Hold(key, frames);
-        Host.Wait(frames + 1);
+        var seen = new List<string>();
+        for (int i = 0; i <= frames; i++)
+        {
+            Host.Wait(1);
+            seen.AddRange(w.screen);
+        }
+        return seen;
     }
 
     /// <summary>Puts a player at a place facing a heading (degrees about y), as walking there would.</summary>
