@@ -14,6 +14,7 @@ namespace Example
         public static World[] Start(int clients)
         {
             World.Reset();
+            Physics.queriesHitTriggers = false;
             Levels.Register();
             Prefabs.Register();
             Clients = Enumerable.Range(0, clients).Select(_ => new World()).ToArray();

@@ -150,7 +150,7 @@ namespace Example
         {
             GameObject k = Obj("Knife", Vector3.zero, null, "Interactable");
             k.Body(true, false, 0.1f, 0.5f);
-            k.Box(new Vector3(0.2f, 0.2f, 0.6f));
+            k.Box(new Vector3(0.4f, 0.4f, 0.4f));
             Throwable t = k.Add<Throwable>(x => { x.itemName = "Knife"; x.itemPath = "Knife"; });
             k.Add<Knife>();
             k.View(0, t).synchronization = ViewSynchronization.Off;

@@ -165,6 +165,8 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         /// <summary>Sliding friction of a body resting on something below it.</summary>
         public static float friction = 0.6f;
+        /// <summary>Whether ray casts hit triggers (the engine's project setting).</summary>
+        public static bool queriesHitTriggers = true;
         const float Touch = 1e-3f;
 
         /// <summary>One client's contacts and ignored pairs.</summary>
@@ -309,7 +311,7 @@ namespace UnityEngine
             foreach (Collider c in Colliders(World.current))
             {
                 Bounds bo = c.bounds;
-                if (bo.Contains(origin)) continue;
+                if (bo.Contains(origin) || (c.isTrigger && !queriesHitTriggers)) continue;
                 float tmin = 0, tmax = float.MaxValue;
                 Vector3 n = Vector3.zero;
                 bool miss = false;
