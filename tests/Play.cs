@@ -9,8 +9,8 @@ using Xunit;
 
 static class Play
 {
-    /// <summary>Clients in the lobby; client 1 creates a room for MAX players, the others join it.</summary>
-    public static World[] Room(int clients = 2, int max = 2)
+    /// <summary>Clients in the lobby; client 1 creates a room for MAX players, the others (up to JOINING) join it.</summary>
+    public static World[] Room(int clients = 2, int max = 2, int joining = int.MaxValue)
     {
         var log = Debug.output;
         World[] w = Host.Start(clients);
@@ -22,7 +22,7 @@ static class Play
         Host.Wait(1);
         w[0].input.Click("Create Lobby");
         Host.Wait(3);
-        for (int i = 1; i < clients; i++)
+        for (int i = 1; i < System.Math.Min(clients, joining); i++)
         {
             w[i].input.Type(3, "P" + (i + 1));
             Host.Wait(1);
