@@ -168,9 +168,10 @@ namespace UnityEngine
         }
 
         /// <summary>One screen line: kind, rect, text, and the text's colour where it is not plain white.</summary>
-        internal static void Line(string kind, Rect? rect, string text)
+        internal static void Line(string kind, Rect? rect, string text, bool content = true)
         {
-            Color c = new Color(color.r * contentColor.r, color.g * contentColor.g, color.b * contentColor.b, color.a * contentColor.a);
+            Color k = content ? contentColor : Color.white;
+            Color c = new Color(color.r * k.r, color.g * k.g, color.b * k.b, color.a * k.a);
             string tint = c == Color.white || string.IsNullOrEmpty(text) ? string.Empty :
                 $" (colour {c.r:0.##}, {c.g:0.##}, {c.b:0.##}{(c.a < 1 ? $", alpha {c.a:0.##}" : string.Empty)})";
             World.current.Show(kind + (rect.HasValue ? " " + rect.Value : string.Empty) + (string.IsNullOrEmpty(text) ? string.Empty : " " + text) + tint);
@@ -207,7 +208,7 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend)
         {
             if (image == null) throw new ArgumentNullException("image");
-            Line("DrawTexture", position, TexName(image));
+            Line("DrawTexture", position, TexName(image), false);
         }
         public static void BeginGroup(Rect position) => Line("BeginGroup", position, null);
         public static void EndGroup() => Line("EndGroup", null, null);
