@@ -106,7 +106,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled);
     }
 
     public class AudioListener : Behaviour { }
@@ -114,8 +113,6 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public float range = 10f;
-        public float intensity = 1f;
-        public Color color = Color.white;
     }
 
     public class AudioSource : Behaviour

@@ -110,9 +110,7 @@ namespace UnityEngine
         public static bool GetKeyUp(string name) => GetKeyUp(Parse(name));
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static bool anyKey => S.held.Count > 0;
-        public static bool anyKeyDown => S.down.Count > 0;
 
         public static float GetAxis(string axisName)
         {
@@ -142,9 +140,6 @@ namespace UnityEngine
     {
         public Font font;
         public GUIStyle label = new GUIStyle();
-        public GUIStyle box = new GUIStyle();
-        public GUIStyle button = new GUIStyle();
-        public GUIStyle textField = new GUIStyle();
     }
 
     public sealed class GUILayoutOption
@@ -156,7 +151,6 @@ namespace UnityEngine
     {
         public static Color color = Color.white;
         public static Color contentColor = Color.white;
-        public static Color backgroundColor = Color.white;
         public static GUISkin skin = ScriptableObject.CreateInstance<GUISkin>();
         static int fields;
         static string nextControlName, focused;
@@ -164,7 +158,7 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             fields = 0;
-            color = contentColor = backgroundColor = Color.white;
+            color = contentColor = Color.white;
         }
 
         /// <summary>One screen line: kind, rect, text, and the text's colour where it is not plain white.</summary>
@@ -214,7 +208,6 @@ namespace UnityEngine
         public static void EndGroup() => Line("EndGroup", null, null);
         public static void SetNextControlName(string name) => nextControlName = name;
         public static void FocusControl(string name) => focused = name;
-        public static string GetNameOfFocusedControl() => focused ?? string.Empty;
     }
 
     public static class GUILayout

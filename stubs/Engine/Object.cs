@@ -53,12 +53,6 @@ namespace UnityEngine
             if (w == null) obj.destroyed = true;
             else w.QueueDestroy(obj, Time.time + t);
         }
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj)) return;
-            World w = WorldOf(obj);
-            if (w == null) obj.destroyed = true; else w.DestroyNow(obj);
-        }
 
         internal static World WorldOf(Object o) =>
             o is GameObject g ? g.world : o is Component c && !ReferenceEquals(c.go, null) ? c.go.world : null;
@@ -131,7 +125,6 @@ namespace UnityEngine
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (ReferenceEquals(transform.parent, null) || transform.parent.gameObject.activeInHierarchy);
         public GameObject gameObject => this;
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -180,7 +173,6 @@ namespace UnityEngine
             World.current.objects.ToArray().Where(g => !g.destroyed && g.activeInHierarchy);
         public static GameObject Find(string name) => Live().FirstOrDefault(g => g.name == name);
         public static GameObject FindGameObjectWithTag(string tag) => Live().FirstOrDefault(g => g.tag == tag);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Live().Where(g => g.tag == tag).ToArray();
     }
 
@@ -191,7 +183,6 @@ namespace UnityEngine
         public Transform transform => go.transform;
         public string tag { get => go.tag; set => go.tag = value; }
         public override string name { get => go.name; set => go.name = value; }
-        public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
@@ -216,7 +207,6 @@ namespace UnityEngine
                     Messages.Send(mb, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled => enabled && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -226,8 +216,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) =>
             (go.world ?? World.current)?.invokes.Add(new World.Invocation { owner = this, method = methodName, time = Time.time + time });
-        public void CancelInvoke() => go.world?.invokes.RemoveAll(i => i.owner == this);
-        public bool IsInvoking(string methodName) => go.world != null && go.world.invokes.Any(i => ReferenceEquals(i.owner, this) && i.method == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -236,8 +224,6 @@ namespace UnityEngine
             if (w.Advance(co)) w.coroutines.Add(co);
             return co;
         }
-        public void StopAllCoroutines() => go.world?.coroutines.RemoveAll(c => ReferenceEquals(c.owner, this));
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Coroutine
@@ -248,9 +234,7 @@ namespace UnityEngine
         internal int lastFrame = -1;
     }
 
-    public class YieldInstruction { }
-
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }

@@ -26,7 +26,6 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size / 2; }
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
-        public Vector3 size => extents * 2;
         public bool Contains(Vector3 p) =>
             p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
     }
@@ -58,7 +57,6 @@ namespace UnityEngine
         public float radius = 0.5f;
         public float height = 2f;
         public Vector3 velocity { get; private set; }
-        public bool isGrounded => true;
         public override Bounds bounds => new Bounds(transform.position + center, new Vector3(radius * 2, height, radius * 2));
 
         public CollisionFlags Move(Vector3 motion)

@@ -12,7 +12,6 @@ namespace UnityEngine
         Quaternion localRot = Quaternion.identity;
         Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
-        public Vector3 localScale = Vector3.one;
 
         public Transform parent
         {
@@ -53,10 +52,7 @@ namespace UnityEngine
         public Vector3 up => rotation * Vector3.up;
 
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public Transform FindChild(string name) => children.FirstOrDefault(c => c.name == name);
-        public Transform Find(string name) => FindChild(name);
 
         public void Translate(Vector3 translation) => position += rotation * translation;
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));

@@ -61,9 +61,6 @@ public class PhotonPlayer
     public string name = string.Empty;
     internal readonly NetworkClient client;
     internal PhotonPlayer(int id, NetworkClient client) { ID = id; this.client = client; }
-    internal Room room => client.room;
-    public bool isLocal => World.current != null && World.current.network == client;
-    public bool isMasterClient => room != null && room.master == this;
     public override string ToString() => "#" + ID.ToString("00") + " '" + name + "'";
 }
 
@@ -81,7 +78,6 @@ public class PhotonStream
     int read;
     public PhotonStream(bool write, object[] incoming) { isWriting = write; data = incoming == null ? new List<object>() : incoming.ToList(); }
     public bool isWriting { get; }
-    public bool isReading => !isWriting;
     public int Count => data.Count;
     public void SendNext(object obj) { if (isWriting) data.Add(obj); }
     public object ReceiveNext()
@@ -461,8 +457,6 @@ public class PhotonView : Photon.MonoBehaviour
     internal override void OnEngineDestroy() => Unregister();
 
     public bool isSceneView => ownerId == 0;
-    public PhotonPlayer owner => Client?.room?.players.FirstOrDefault(p => p.ID == ownerId);
-    public int ownerID => ownerId;
     public bool isMine => Client != null && (ownerId == 0 ? Client.IsMaster : Client.InRoom && Client.player.ID == ownerId);
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters) =>
@@ -470,7 +464,6 @@ public class PhotonView : Photon.MonoBehaviour
 
     public static PhotonView Find(int viewID) =>
         World.current != null && World.current.network.views.TryGetValue(viewID, out var v) && v != null ? v : null;
-    public static PhotonView Get(Component component) => component.GetComponent<PhotonView>();
     public override string ToString() => "View (" + viewIdValue + ") " + (gameObject != null ? gameObject.name : "GO==null");
 }
 
@@ -486,22 +479,17 @@ public static class PhotonNetwork
 
     public static bool ConnectUsingSettings(string gameVersion) { C.Connect(); return true; }
     public static PeerState connectionStateDetailed => C.state;
-    public static bool connected => C.connected;
     public static bool insideLobby => C.inLobby;
     public static bool inRoom => C.InRoom;
     public static bool isMasterClient => C.IsMaster;
     public static Room room => C.room;
     public static PhotonPlayer player => C.player;
-    public static PhotonPlayer masterClient => C.room?.master;
     public static PhotonPlayer[] playerList => C.room?.players.ToArray() ?? new PhotonPlayer[0];
-    public static string playerName { get => C.player.name; set => C.player.name = value; }
     public static bool automaticallySyncScene { get => C.autoSync; set => C.autoSync = value; }
-    public static bool isMessageQueueRunning { get => !C.holding; set => C.holding = !value; }
 
     public static bool CreateRoom(string roomName, bool isVisible, bool isOpen, int maxPlayers, Hashtable customRoomProperties, string[] propsToListInLobby) =>
         C.CreateRoom(roomName, isVisible, isOpen, maxPlayers, customRoomProperties, propsToListInLobby);
     public static bool JoinRoom(string roomName) => C.JoinRoom(roomName);
-    public static bool LeaveRoom() { C.Quit(); return true; }
     public static RoomInfo[] GetRoomList() =>
         C.inLobby ? NetworkServer.rooms.Where(r => r.visible && r.players.Count > 0).Select(r => r.Listing()).ToArray() : new RoomInfo[0];
 
