@@ -15,9 +15,7 @@ public class LobbyTests
     [Fact]
     public void CreateLobbyLoadsTheLevelAndCreatesTheRoom()
     {
-        World[] w = Example.Host.Start(1);
-        Debug.output = System.IO.TextWriter.Null;
-        Play.Wait(2);
+        World[] w = Play.Lobby(1);
         Assert.True(Play.Shows(w[0], "Label JoinedLobby"));
         w[0].input.Type(3, "A very long player name");
         w[0].input.Type(1, "Den");
@@ -38,9 +36,7 @@ public class LobbyTests
     [InlineData("", 1)]
     public void MaxPlayersAreClampedFrom1To20(string typed, int cap)
     {
-        World[] w = Example.Host.Start(1);
-        Debug.output = System.IO.TextWriter.Null;
-        Play.Wait(2);
+        World[] w = Play.Lobby(1);
         w[0].input.Type(2, typed);
         Play.Wait(1);
         w[0].input.Click("Create Lobby");
@@ -51,9 +47,7 @@ public class LobbyTests
     [Fact]
     public void AnEmptyRoomNameCreatesNothing()
     {
-        World[] w = Example.Host.Start(1);
-        Debug.output = System.IO.TextWriter.Null;
-        Play.Wait(2);
+        World[] w = Play.Lobby(1);
         w[0].input.Type(1, "");
         Play.Wait(1);
         w[0].input.Click("Create Lobby");
@@ -67,9 +61,7 @@ public class LobbyTests
     [InlineData("<")]
     public void LevelSelectionWrapsWithinThePlayableLevels(string button)
     {
-        World[] w = Example.Host.Start(1);
-        Debug.output = System.IO.TextWriter.Null;
-        Play.Wait(2);
+        World[] w = Play.Lobby(1);
         w[0].input.Click(button);
         Play.Wait(2);
         Assert.True(Play.Shows(w[0], "Label Selected Level: 1"));
@@ -78,9 +70,7 @@ public class LobbyTests
     [Fact]
     public void ASecondClientListsTheRoomAndJoinsItsLevel()
     {
-        World[] w = Example.Host.Start(2);
-        Debug.output = System.IO.TextWriter.Null;
-        Play.Wait(2);
+        World[] w = Play.Lobby(2);
         w[0].input.Type(1, "Den");
         w[0].input.Type(2, "3");
         Play.Wait(1);
@@ -121,9 +111,7 @@ public class LobbyTests
     [Fact]
     public void APlayerWithoutANameIsAnonymous()
     {
-        World[] w = Example.Host.Start(1);
-        Debug.output = System.IO.TextWriter.Null;
-        Play.Wait(2);
+        World[] w = Play.Lobby(1);
         w[0].input.Click("Create Lobby");
         Play.Wait(3);
         Assert.Equal("Anonymous", Play.Me(w[0]).GetComponent<PlayerInfo>().PlayerName);

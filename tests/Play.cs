@@ -9,14 +9,20 @@ using Xunit;
 
 static class Play
 {
+    /// <summary>A fresh game with its clients in the lobby, their logs silenced.</summary>
+    public static World[] Lobby(int clients)
+    {
+        World[] w = Host.Start(clients);
+        Debug.output = System.IO.TextWriter.Null;
+        ChatManager.usingChat = false;
+        Host.Wait(2);
+        return w;
+    }
+
     /// <summary>Clients in the lobby; client 1 creates a room for MAX players, the others (up to JOINING) join it.</summary>
     public static World[] Room(int clients = 2, int max = 2, int joining = int.MaxValue)
     {
-        var log = Debug.output;
-        World[] w = Host.Start(clients);
-        Debug.output = log;
-        ChatManager.usingChat = false;
-        Host.Wait(2);
+        World[] w = Lobby(clients);
         w[0].input.Type(2, max.ToString());
         w[0].input.Type(3, "P1");
         Host.Wait(1);

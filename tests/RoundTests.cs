@@ -10,9 +10,7 @@ public class RoundTests
     [Fact]
     public void AFullRoomReloadsPicksAKillerAndEndsOnKeyZero()
     {
-        World[] w = Example.Host.Start(2);
-        Debug.output = System.IO.TextWriter.Null;
-        Play.Wait(2);
+        World[] w = Play.Lobby(2);
         w[0].input.Type(2, "2");
         Play.Wait(1);
         w[0].input.Click("Create Lobby");
