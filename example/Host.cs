@@ -57,8 +57,8 @@ namespace Example
                 case "hold" when args.Length == 2 && Enum.TryParse(args[0], true, out KeyCode held) && int.TryParse(args[1], out int count):
                     w.input.Hold(held, count);
                     return true;
-                case "axis" when args.Length == 3 && float.TryParse(args[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float value) && int.TryParse(args[2], out int span):
-                    w.input.SetAxis(args[0].Replace('_', ' '), value, span);
+                case "axis" when args.Length >= 3 && float.TryParse(args[args.Length - 2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float value) && int.TryParse(args[args.Length - 1], out int span):
+                    w.input.SetAxis(string.Join(" ", args.Take(args.Length - 2)).Replace('_', ' '), value, span);
                     return true;
             }
             return false;
