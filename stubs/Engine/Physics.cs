@@ -174,7 +174,7 @@ namespace UnityEngine
             internal readonly Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>();
             internal void Forget(Collider c)
             {
-                foreach (var k in touching.Keys.Where(k => k.Item1 == (object)c || k.Item2 == (object)c).ToList()) touching.Remove(k);
+                foreach (var k in touching.Keys.Where(k => ReferenceEquals(k.Item1, c) || ReferenceEquals(k.Item2, c)).ToList()) touching.Remove(k);
             }
         }
 

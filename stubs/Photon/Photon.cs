@@ -262,7 +262,7 @@ public class NetworkClient
             other.Post(() =>
             {
                 foreach (PhotonView v in other.views.Values.Where(v => v.ownerId == me.ID && v.instantiationId != 0).ToList())
-                    other.RemoveLocal(v.gameObject);
+                    other.RemoveLocal(v.transform.root.gameObject);
                 other.world.SendToAll("OnPhotonPlayerDisconnected", me);
                 if (oldMaster == me && r.master != null) other.world.SendToAll("OnMasterClientSwitched", r.master);
             });
