@@ -85,9 +85,8 @@ namespace UnityEngine
             World w = World.current;
             if (w == null) return new Object[0];
             var found = new List<Object>();
-            foreach (GameObject g in w.objects.ToArray())
+            foreach (GameObject g in w.ActiveObjects())
             {
-                if (g.destroyed || !g.activeInHierarchy) continue;
                 if (type.IsAssignableFrom(typeof(GameObject))) found.Add(g);
                 foreach (Component c in g.components)
                     if (type.IsInstanceOfType(c)) found.Add(c);
@@ -170,7 +169,7 @@ namespace UnityEngine
 
         static IEnumerable<GameObject> Live() =>
             World.current == null ? Enumerable.Empty<GameObject>() :
-            World.current.objects.ToArray().Where(g => !g.destroyed && g.activeInHierarchy);
+            World.current.ActiveObjects();
         public static GameObject Find(string name) => Live().FirstOrDefault(g => g.name == name);
         public static GameObject FindGameObjectWithTag(string tag) => Live().FirstOrDefault(g => g.tag == tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Live().Where(g => g.tag == tag).ToArray();

@@ -189,18 +189,17 @@ namespace UnityEngine
         }
 
         static List<Collider> Colliders(World w) =>
-            w.objects.ToArray().Where(g => !g.destroyed && g.activeInHierarchy)
-                .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled && !c.destroyed).ToList();
+            w.ActiveObjects().SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled && !c.destroyed).ToList();
 
         internal static void Step(World w)
         {
             float dt = Time.fixedDeltaTime;
-            var bodies = w.objects.ToArray().Where(g => !g.destroyed && g.activeInHierarchy)
-                .SelectMany(g => g.components.OfType<Rigidbody>()).Where(r => !r.isKinematic).ToList();
+            var bodies = w.ActiveObjects().SelectMany(g => g.components.OfType<Rigidbody>()).Where(r => !r.isKinematic).ToList();
             foreach (Rigidbody r in bodies) r.Integrate(dt);
 
             List<Collider> cs = Colliders(w);
             var seen = new HashSet<(Collider, Collider)>();
+            var inContact = new HashSet<Rigidbody>();
             for (int i = 0; i < cs.Count; i++)
                 for (int j = i + 1; j < cs.Count; j++)
                 {
@@ -213,6 +212,8 @@ namespace UnityEngine
                     if (w.physics.ignored.Contains(key)) continue;
                     if (!Overlap(a.bounds, b.bounds, out Vector3 normal, out float depth)) continue;
                     seen.Add(key);
+                    if (ra != null) inContact.Add(ra);
+                    if (rb != null) inContact.Add(rb);
                     bool known = w.physics.touching.ContainsKey(key);
                     if (a.isTrigger || b.isTrigger)
                     {
@@ -249,7 +250,7 @@ namespace UnityEngine
                 }
             }
             foreach (Rigidbody r in bodies)
-                if (r.velocity.sqrMagnitude < 1e-4f && seen.Any(k => k.Item1.attachedRigidbody == r || k.Item2.attachedRigidbody == r))
+                if (r.velocity.sqrMagnitude < 1e-4f && inContact.Contains(r))
                     r.velocity = Vector3.zero;
         }
 

@@ -123,8 +123,11 @@ namespace UnityEngine
             });
         }
 
+        /// <summary>This client's live objects that are active in the hierarchy, as a snapshot.</summary>
+        internal GameObject[] ActiveObjects() => objects.Where(g => !g.destroyed && g.activeInHierarchy).ToArray();
+
         internal List<MonoBehaviour> Scripts() =>
-            objects.ToArray().Where(g => !g.destroyed && g.activeInHierarchy)
+            ActiveObjects()
                 .SelectMany(g => g.components.OfType<MonoBehaviour>().ToArray()).ToList();
 
         void RunStarts()
