@@ -101,7 +101,7 @@ public class HealthSystem : Photon.MonoBehaviour
         bodySpawned = true;
 
         HandleKillerCheck();
-        if (killerID != 0) {
+        if (killerID != 0 && photonView.isMine) {
             photonView.RPC("incrementKillAmount", PhotonTargets.MasterClient, killerID);
         }
 

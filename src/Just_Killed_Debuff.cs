@@ -3,7 +3,8 @@ using System.Collections;
 using UnityStandardAssets.Characters.FirstPerson;
 
 /// <summary>
-/// Halves walk and run speed, then after deathTimer seconds restores the stored values.
+/// Halves walk and run speed, then after deathTimer seconds doubles the speeds current then, as
+/// Slow_Debuff does, so each halving is undone by one doubling in either order.
 /// </summary>
 public class Just_Killed_Debuff : Debuff {
 	FirstPersonController modifier; //modifier = caller 
@@ -52,8 +53,8 @@ public class Just_Killed_Debuff : Debuff {
 		// The wait is fixed to deathTimer at the moment ExecuteDebuff starts the coroutine.
 		yield return new WaitForSeconds(deathTimer); //wait before putting it back
         Debug.Log("pre walk - run:" + storeWalkSpeed + " " + storeRunSpeed); 
-		modifier.SetWalkSpeed(storeWalkSpeed);
-		modifier.SetRunSpeed(storeRunSpeed);
+		modifier.SetWalkSpeed(modifier.GetWalkSpeed() * 2);
+		modifier.SetRunSpeed(modifier.GetRunSpeed() * 2);
         Debug.Log("post walk - run:" + modifier.GetWalkSpeed() + " " + modifier.GetRunSpeed());
 		GetComponent<DebuffManager> ().guiList.Remove (guiItem);
 		Destroy (this);//remove from the game object

@@ -94,4 +94,27 @@ public class KillerTests
         Assert.Equal(5f, killerOnMaster.GetComponent<FirstPersonController>().GetWalkSpeed());
         Assert.Equal(10f, killerOnMaster.GetComponent<FirstPersonController>().GetRunSpeed());
     }
+
+    [Fact]
+    public void AKillByTheAttackCountsOnceAndTheKillerEndsAtItsOwnSpeed()
+    {
+        Random.InitState(4); // the master is chosen as the killer
+        World[] w = Play.Round(3);
+        World k = w[0], s = w[1];
+        Assert.Same(k, Play.KillerClient(w));
+        Play.Stand(Play.Me(s), 0, 11, 180);
+        Play.Wait(2);
+        Play.Press(k, KeyCode.Mouse0, 51);
+        Play.Wait(5);
+        Assert.NotNull(Play.Me(s, "Ghost"));
+        GameObject killer = Play.Me(k);
+        Assert.Equal(1, killer.GetComponent<Attack>().numberOfKills);
+        Assert.Single(killer.GetComponents<Just_Killed_Debuff>());
+        Assert.Single(k.screen, l => l.Contains("Tainted"));
+        Assert.True(Play.Shows(k, "Slowed"));
+        Play.Wait(1300);
+        Assert.False(Play.Shows(k, "Tainted"));
+        Assert.Equal(5f, killer.GetComponent<FirstPersonController>().GetWalkSpeed());
+        Assert.Equal(10f, killer.GetComponent<FirstPersonController>().GetRunSpeed());
+    }
 }

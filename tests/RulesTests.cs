@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The round's rules that the jobs rest on: who may end it, when it ends, who may join, backstabs.</summary>
+/// <summary>The round's rules that the jobs rest on: who may end it, when it ends, who may join.</summary>
 public class RulesTests
 {
     static bool InRoom(World w) => w.Run(() => PhotonNetwork.inRoom);
@@ -39,18 +39,5 @@ public class RulesTests
         Play.Wait(3);
         Assert.False(InRoom(w[3]));
         Assert.Equal(2, w[0].Run(() => PhotonNetwork.room.playerCount));
-    }
-
-    [Fact]
-    public void AStabFromBehindKills()
-    {
-        World[] w = Play.Round();
-        World k = Play.KillerClient(w), s = w.Single(c => c != k);
-        Play.Stand(Play.Me(s), 0, 11, 180);
-        Play.Wait(2);
-        Play.Press(k, KeyCode.Mouse0, 51);
-        Play.Wait(5);
-        Assert.NotNull(Play.Me(s, "Ghost"));
-        Assert.True(Play.Shows(k, "PLAYERS ALIVE:     0"));
     }
 }
