@@ -19,8 +19,10 @@ public class ChatSoundTests
         World[] w = Play.Room(2, 5);
         Play.Press(w[1], KeyCode.T);
         Assert.True(Play.Shows(w[1], "TextField 1 (10,670,250,20)"));
+        Assert.Equal(CursorLockMode.None, w[1].Run(() => Cursor.lockState));
         Play.Press(w[1], KeyCode.Return);
         Assert.False(Play.Shows(w[1], "TextField 1"));
+        Assert.Equal(CursorLockMode.Locked, w[1].Run(() => Cursor.lockState));
         Assert.DoesNotContain(w[0].screen, l => l.StartsWith("Label (10,650,400,25) P2"));
 
         Say(w[1], "hello");

@@ -25,6 +25,9 @@ public class RulesTests
         Assert.NotNull(Play.Me(s));
         Assert.NotNull(Play.Killer(w[0]));
         Assert.Equal(Play.Killer(w[0]).GetComponent<PhotonView>().viewID, Play.Killer(w[1]).GetComponent<PhotonView>().viewID);
+        // The level's own ambient light again: neither the ghost's nor the last killer's is kept.
+        foreach (World c in w)
+            Assert.Equal(Play.Me(c).GetComponent<Attack>().enabled ? Color.gray : new Color(0.2f, 0.2f, 0.2f), c.ambientLight);
     }
 
     [Fact]

@@ -10,6 +10,9 @@ public class StunFlashlightTests
     {
         World[] w = Play.Room(2, 5);
         GameObject thrower = Play.Me(w[0]), target = Play.Me(w[1]);
+        Play.Stand(target, 0, -8);
+        Play.Press(w[1], KeyCode.W, 15);
+        Assert.Null(target.GetComponent<Stun_Debuff>()); // a lying bottle stuns nobody
         Play.Stand(thrower, 0, -10);
         Play.Press(w[0], KeyCode.E);
         Play.Stand(target, 0, -6);

@@ -1,7 +1,7 @@
 // Stand-in for the game engine's physics (UnityEngine), kept plain: axis-aligned bounds (rotation
-// ignored), bodies moved by gravity and velocity each physics step, trigger and collision
-// messages for overlapping pairs, bodies put back out of solid colliders (sliding friction on the
-// ground), and ray casts.
+// ignored), bodies moved by gravity and velocity each physics step, trigger messages for
+// overlapping pairs and collision messages for those with a dynamic body, bodies put back out of
+// solid colliders (sliding friction on the ground), and ray casts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -232,7 +232,7 @@ namespace UnityEngine
                         if (da) PushOut(ra, normal, depth * share);
                         if (db) PushOut(rb, -normal, depth * share);
                     }
-                    if (!known)
+                    if (!known && (da || db))
                     {
                         SendTo(a.gameObject, "OnCollisionEnter", Hit(b, normal, relative));
                         SendTo(b.gameObject, "OnCollisionEnter", Hit(a, -normal, -relative));

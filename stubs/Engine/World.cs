@@ -31,12 +31,12 @@ namespace UnityEngine
         public readonly Input.State input = new Input.State();
         public readonly Physics.State physics = new Physics.State();
         public readonly NetworkClient network;
-        public Color ambientLight = new Color(0.2f, 0.2f, 0.2f);
+        static readonly Color defaultAmbientLight = new Color(0.2f, 0.2f, 0.2f);
+        public Color ambientLight = defaultAmbientLight;
         internal readonly List<string> frameLines = new List<string>();
         /// <summary>The text screen of the last finished frame, first line the camera.</summary>
         public List<string> screen { get; private set; } = new List<string>();
         internal Event currentEvent = new Event();
-        internal bool cursorLocked;
         internal CursorLockMode lockState;
         internal bool cursorVisible = true;
 
@@ -241,6 +241,7 @@ namespace UnityEngine
                 if (!g.destroyed && g.transform.parent == null && !g.keepOnLoad) DestroyObject(g);
             destroyQueue.RemoveAll(d => d.obj.destroyed);
             int before = objects.Count;
+            ambientLight = defaultAmbientLight;
             loading = true;
             try
             {
@@ -361,7 +362,11 @@ namespace UnityEngine
     {
         public static int width => 1280;
         public static int height => 720;
-        public static bool lockCursor { get => World.current.cursorLocked; set => World.current.cursorLocked = value; }
+        public static bool lockCursor
+        {
+            get => Cursor.lockState == CursorLockMode.Locked;
+            set { Cursor.lockState = value ? CursorLockMode.Locked : CursorLockMode.None; Cursor.visible = !value; }
+        }
     }
 
     public enum CursorLockMode { None, Locked, Confined }
