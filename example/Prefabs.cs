@@ -42,7 +42,7 @@ namespace Example
             p.Add<AudioSource>();
             p.Add<Animation>(a => { foreach (var c in new[] { Art.Idle, Art.Run, Art.Attack, Art.Stun, Art.Throw }) a.AddClip(c, c.name); });
             p.Add<Animation_Manager>(m => { m.idleClip = Art.Idle; m.runClip = Art.Run; m.attackClip = Art.Attack; m.stunClip = Art.Stun; m.throwClip = Art.Throw; });
-            p.Look(Art.Mat("Body", Color.gray));
+            p.Add<SkinnedMeshRenderer>(r => r.sharedMaterials = new[] { Art.Mat("Body", Color.gray) });
             InventoryGUI gui = p.Add<InventoryGUI>(g => { g.slotTexture = Art.Slot; g.selectedTexture = Art.Selected; });
             p.Add<Inventory>(i => i.inventoryGui = gui);
             p.Add<PassiveInventoryGUI>(g => g.slotTexture = Art.Slot);
@@ -73,7 +73,7 @@ namespace Example
             light.View(0, light.transform).synchronization = ViewSynchronization.Off;
 
             GameObject shirt = Obj("Shirt", Vector3.zero, p.transform);
-            shirt.Look(Art.Mat("Skin", new Color(0.9f, 0.75f, 0.6f)), Art.Mat("Shirt", Color.white));
+            shirt.Add<SkinnedMeshRenderer>(r => r.sharedMaterials = new[] { Art.Mat("Skin", new Color(0.9f, 0.75f, 0.6f)), Art.Mat("Shirt", Color.white) });
             shirt.Add<ColorChange>();
 
             GameObject arm = Obj("Arm", new Vector3(0, 0, 0.9f), p.transform);
@@ -96,12 +96,13 @@ namespace Example
             g.View(0, g.transform);
             g.Body(false).constraints = RigidbodyConstraints.FreezeRotation;
             g.Box(new Vector3(1, 2, 1));
+            g.Add<CharacterController>(c => c.enabled = false);
             g.Add<GhostController>().Off();
             g.Add<GhostVision>(v => { v.GhostMaterial = Art.Ghost; v.KillerMaterial = Art.Killer; v.keyMaterial = Art.KeyGlow; });
             g.Add<CreateEffect>(c => c.glowingOrb = orb);
             g.Add<GhostFunctions>();
             InventoryGUI gui = g.Add<InventoryGUI>(i => { i.slotTexture = Art.Slot; i.selectedTexture = Art.Selected; });
-            g.Add<Inventory>(i => i.inventoryGui = gui);
+            g.Add<Inventory>(i => { i.inventoryGui = gui; i.size = 1; });
             g.Add<ChatManager>();
             g.Add<PlayerInfo>();
             g.Add<PhotonDestroy>();

@@ -22,8 +22,15 @@ public class KeyTests
         Assert.True(Play.Shows(w[1], "[AtticDoor]") && Play.Shows(w[1], "[Lock]"));
         Assert.True(Play.Shows(w[1], "DrawTexture (1210,465,48,48) [AtticKey]"));
         foreach (World c in w) Assert.Null(Play.Named(c, "AtticKey"));
-        // The exit door reads the player's first Key, so the attic key is used up first.
-        Object.Destroy(me.GetComponent<Key>());
+        Play.Stand(me, 14, -10);
+        Play.Press(w[1], KeyCode.E);
+        Play.Wait(2);
+        foreach (World c in w)
+        {
+            Assert.True(Play.Shows(c, "Label (10,650,400,25) Attic door unlocked!"));
+            Assert.Equal(ObjectiveLayout.ObjectiveType.EXIT_KEY, Play.Find<ObjectiveLayout>(c).currentObjective);
+        }
+        Assert.Null(me.GetComponent<Key>());
 
         Play.Stand(me, 12, -10);
         Play.Press(w[1], KeyCode.E);

@@ -89,6 +89,16 @@ public class KillerTests
         Play.Wait(500);
         foreach (World c in w) Assert.Null(Play.Named(c, "GlowingOrb(Clone)"));
 
+        Play.Stand(ghost, 0, -10);
+        Play.Press(s, KeyCode.E);
+        Play.Stand(ghost, -4, -10);
+        Play.Press(s, KeyCode.E);
+        Assert.Equal(1, ghost.GetComponent<Inventory>().count);
+        Assert.NotNull(Play.Named(s, "Ball"));
+        Play.Press(s, KeyCode.Mouse0);
+        Play.Wait(5);
+        foreach (World c in w) Assert.True(Play.Named(c, "Bottle(Clone)").transform.position.z > -8.5f);
+
         Play.Wait(760);
         Assert.Null(killerOnMaster.GetComponent<Just_Killed_Debuff>());
         Assert.Equal(5f, killerOnMaster.GetComponent<FirstPersonController>().GetWalkSpeed());
@@ -98,10 +108,10 @@ public class KillerTests
     [Fact]
     public void AKillByTheAttackCountsOnceAndTheKillerEndsAtItsOwnSpeed()
     {
-        Random.InitState(4); // the master is chosen as the killer
-        World[] w = Play.Round(3);
+        World[] w;
+        int seed = 0;
+        do { Random.InitState(seed++); w = Play.Round(3); } while (Play.KillerClient(w) != w[0]); // the master as the killer
         World k = w[0], s = w[1];
-        Assert.Same(k, Play.KillerClient(w));
         Play.Stand(Play.Me(s), 0, 11, 180);
         Play.Wait(2);
         Play.Press(k, KeyCode.Mouse0, 51);

@@ -87,10 +87,11 @@ public class LobbyTests
     [Fact]
     public void JoiningPlayersSpawnNamedAndColouredOnAllClients()
     {
-        World[] w = Play.Room(2, 3);
+        World[] w = Play.Room(6, 20);
         GameObject p1 = Play.Me(w[0]), p2 = Play.Me(w[1]);
         Assert.Equal(new Vector3(-6, 1.05f, -10), p1.transform.position);
         Assert.Equal(new Vector3(-2, 1.05f, -10), p2.transform.position);
+        Assert.Equal(new Vector3(-10, 1.05f, -12), Play.Me(w[5]).transform.position);
         Assert.True(p2.GetComponentInChildren<Camera>().enabled);
         Assert.True(p2.GetComponent<Controller>().enabled);
         Assert.True(p2.GetComponent<UnityStandardAssets.Characters.FirstPerson.FirstPersonController>().enabled);
@@ -101,7 +102,7 @@ public class LobbyTests
             Assert.Equal("P2", Play.Copy(client, w[1]).GetComponent<PlayerInfo>().PlayerName);
             Color shirt = Play.Copy(client, w[1]).GetComponent<PlayerInfo>().shirtColor;
             Assert.Equal(shirt, Play.Copy(client, w[1]).GetComponentInChildren<ColorChange>().GetComponent<Renderer>().materials[1].color);
-            Assert.True(Play.Shows(client, "PLAYERS ALIVE:     2"));
+            Assert.True(Play.Shows(client, "PLAYERS ALIVE:     6"));
         }
         Assert.NotEqual(Play.Copy(w[0], w[1]).GetComponent<PlayerInfo>().shirtColor, Play.Copy(w[0], w[0]).GetComponent<PlayerInfo>().shirtColor);
         Assert.Single(w[0].Objects, g => g.tag == "PlayerManager");

@@ -7,11 +7,12 @@ public class UsingTests
     [Fact]
     public void EUsesDoorsLampAndTableOnAllClients()
     {
-        World[] w = Play.Room(2, 5);
+        World[] w = Play.Room(3, 5, 2);
         GameObject me = Play.Me(w[1]);
 
         Play.Stand(me, -10, -10);
         Play.Press(w[1], KeyCode.E);
+        w[2].input.Click("Join Server"); // a late joiner sees the door opening too
         Play.Wait(5);
         foreach (World c in w) Assert.NotEqual(Quaternion.identity, Play.Named(c, "Door").transform.rotation);
 
