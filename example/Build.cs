@@ -44,8 +44,10 @@ namespace Example
         public static Rigidbody Body(this GameObject g, bool kinematic, bool gravity = true, float mass = 1, float drag = 0) =>
             g.Add<Rigidbody>(r => { r.isKinematic = kinematic; r.useGravity = gravity; r.mass = mass; r.drag = drag; });
 
-        public static MeshRenderer Look(this GameObject g, params Material[] materials) =>
-            g.Add<MeshRenderer>(r => r.sharedMaterials = materials);
+        public static MeshRenderer Look(this GameObject g, params Material[] materials) => g.Look<MeshRenderer>(materials);
+
+        public static T Look<T>(this GameObject g, params Material[] materials) where T : Renderer =>
+            g.Add<T>(r => r.sharedMaterials = materials);
     }
 
     /// <summary>The inspector's assets: textures, sounds, materials and clips that the scripts are handed.</summary>

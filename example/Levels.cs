@@ -78,15 +78,12 @@ namespace Example
                 ObjectiveLayout.ObjectiveType.EXIT_DOOR, ObjectiveLayout.ObjectiveType.ESCAPE });
             layout.View(id++);
 
-            Vector3 Row(float x, float y = 1.25f) => new Vector3(x, y, -7);
-            Vector3 panel = new Vector3(1.5f, 2.5f, 0.2f);
-
             GameObject door = Obj("Door", Row(-10), null, "Interactable");
-            door.Box(panel);
+            door.Box(Panel);
             door.View(id++, door.Add<Door>());
 
             GameObject lamp = Obj("Lamp", Row(-8), null, "Interactable");
-            lamp.Box(panel);
+            lamp.Box(Panel);
             GameObject bulb = Obj("LampLight", new Vector3(0, 1, 0), lamp.transform);
             bulb.Add<Light>();
             lamp.View(id++, lamp.Add<Lamp>(l => l.lampLight = bulb));
@@ -103,7 +100,7 @@ namespace Example
             Place(Prefabs.Bottle(id++), Row(0, 1.6f));
 
             GameObject push = Obj("DoorForce", Row(2), null, "Interactable");
-            push.Box(panel);
+            push.Box(Panel);
             push.Body(false, false, 1, 2);
             push.Add<DoorForce>();
             push.View(id++);
@@ -114,7 +111,7 @@ namespace Example
             table.View(id++, table.Add<OpenTable>(t => t.tray = tray));
 
             GameObject heavy = Obj("HeavyDoor", Row(6), null, "Holdable");
-            heavy.Box(panel);
+            heavy.Box(Panel);
             heavy.Body(true, false, 1, 2);
             heavy.Add<HeavyDoor>(h => h.sturdiness = 50);
             heavy.View(id++);
@@ -155,13 +152,18 @@ namespace Example
             LockedDoor("AtticDoor", "Attic", 14, id++);
         }
 
+        static readonly Vector3 Panel = new Vector3(1.5f, 2.5f, 0.2f);
+
+        /// <summary>A place on the usable row at X.</summary>
+        static Vector3 Row(float x, float y = 1.25f) => new Vector3(x, y, -7);
+
         static void Place(GameObject g, Vector3 position) => g.transform.position = position;
 
         /// <summary>A door on the usable row that the key of KEYNAME unlocks.</summary>
         static void LockedDoor(string name, string keyName, float x, int viewId)
         {
-            GameObject door = Obj(name, new Vector3(x, 1.25f, -7), null, "Interactable");
-            door.Box(new Vector3(1.5f, 2.5f, 0.2f));
+            GameObject door = Obj(name, Row(x), null, "Interactable");
+            door.Box(Panel);
             door.Body(true, false, 1, 2);
             door.Look(Art.Mat(name, new Color(0.2f, 0.8f, 0.2f)));
             ExitDoor exit = door.Add<ExitDoor>(e => { e.keyName = keyName; e.doorLockedSound = Art.Locked; e.doorUnlockedSound = Art.Unlocked; });
@@ -173,13 +175,13 @@ namespace Example
         /// <summary>A desk group holding a drawer group holding a key, as GhostVision expects.</summary>
         static void Desk(string keyType, float x, int viewId)
         {
-            GameObject desk = Obj(keyType + "Desk", new Vector3(x, 0, -7));
+            GameObject desk = Obj(keyType + "Desk", Row(x, 0));
             Obj("obj_desk", new Vector3(0, 0.5f, 0), desk.transform).Look(Art.Mat("Desk", new Color(0.5f, 0.3f, 0.1f)));
             GameObject drawer = Obj(keyType + "Drawer", Vector3.zero, desk.transform);
             Obj("obj_desk_drawer", new Vector3(0, 0.8f, 0), drawer.transform).Look(Art.Mat("Drawer", new Color(0.5f, 0.3f, 0.1f)));
             GameObject key = Prefabs.KeyObject(keyType + "Key", keyType, viewId);
             key.transform.SetParent(drawer.transform, false);
-            key.transform.position = new Vector3(x, 1.6f, -7);
+            key.transform.position = Row(x, 1.6f);
         }
     }
 }

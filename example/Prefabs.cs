@@ -42,7 +42,7 @@ namespace Example
             p.Add<AudioSource>();
             p.Add<Animation>(a => { foreach (var c in new[] { Art.Idle, Art.Run, Art.Attack, Art.Stun, Art.Throw }) a.AddClip(c, c.name); });
             p.Add<Animation_Manager>(m => { m.idleClip = Art.Idle; m.runClip = Art.Run; m.attackClip = Art.Attack; m.stunClip = Art.Stun; m.throwClip = Art.Throw; });
-            p.Add<SkinnedMeshRenderer>(r => r.sharedMaterials = new[] { Art.Mat("Body", Color.gray) });
+            p.Look<SkinnedMeshRenderer>(Art.Mat("Body", Color.gray));
             InventoryGUI gui = p.Add<InventoryGUI>(g => { g.slotTexture = Art.Slot; g.selectedTexture = Art.Selected; });
             p.Add<Inventory>(i => i.inventoryGui = gui);
             p.Add<PassiveInventoryGUI>(g => g.slotTexture = Art.Slot);
@@ -73,7 +73,7 @@ namespace Example
             light.View(0, light.transform).synchronization = ViewSynchronization.Off;
 
             GameObject shirt = Obj("Shirt", Vector3.zero, p.transform);
-            shirt.Add<SkinnedMeshRenderer>(r => r.sharedMaterials = new[] { Art.Mat("Skin", new Color(0.9f, 0.75f, 0.6f)), Art.Mat("Shirt", Color.white) });
+            shirt.Look<SkinnedMeshRenderer>(Art.Mat("Skin", new Color(0.9f, 0.75f, 0.6f)), Art.Mat("Shirt", Color.white));
             shirt.Add<ColorChange>();
 
             GameObject arm = Obj("Arm", new Vector3(0, 0, 0.9f), p.transform);
