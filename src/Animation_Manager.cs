@@ -32,9 +32,9 @@ public class Animation_Manager : Photon.MonoBehaviour
         {
             PlayRunAnimation();
         }
-        // Idle plays only when no key is held and no attack is playing, so an attack is never cut
-        // short by idle.
-        if (!Input.anyKey)
+        // Idle plays only when it has not moved, no key is held and no attack is playing, so an
+        // attack is never cut short by idle.
+        else if (!Input.anyKey)
         {
             if (!anim.IsPlaying(attackClip.name))
             {

@@ -66,7 +66,7 @@ public class Attack : Photon.MonoBehaviour {
                 int killer_id = photonView.viewID;
             }
             
-            if (chargingTime >= maxChargingTime && GetComponentInParent<Stun_Debuff>() == null && 
+            if (!hasAttacked && chargingTime >= maxChargingTime && GetComponentInParent<Stun_Debuff>() == null && 
 									GetComponentInParent<Just_Killed_Debuff>() == null)
             {
                 meleeAttack();
@@ -102,7 +102,7 @@ public class Attack : Photon.MonoBehaviour {
 
     private void HandleAttackCooldowns()
     {
-        if (hasAttacked && !isLookedAt)
+        if (hasAttacked && !isLookedAt && !IsInvoking("disableVolume"))
         {
             Invoke("disableVolume", attackTime);
         }

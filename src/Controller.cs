@@ -238,8 +238,8 @@ public class Controller : Photon.MonoBehaviour
                         GetComponent<Animation_Manager>().PlayThrowAnimation();
 
                         // Spawns on the network one unit along the body's forward from the camera
-                        // position, turned by body rotation times camera rotation.
-                        GameObject throwAbleObject = PhotonNetwork.Instantiate(temp, tempP, (transform.rotation * playerCam.transform.rotation), 0);
+                        // position, turned as the camera, whose rotation already holds the body's.
+                        GameObject throwAbleObject = PhotonNetwork.Instantiate(temp, tempP, playerCam.transform.rotation, 0);
                         // Every client, including this one, gets the thrower's view id.
                         throwAbleObject.GetPhotonView().RPC("requestThrow", PhotonTargets.All, gameObject.GetPhotonView().viewID); //Testing with RPC
 

@@ -32,6 +32,7 @@ public class CrossHair : Photon.MonoBehaviour {
 		if (Physics.Raycast((transform.position + rayOrigin * 0.5f ), (rayOrigin), out hit, 3.5f)) {
 			if (hit.transform.tag == "Interactable") {
 				currentCrosshair = interactTexture; // Set cross hair to to interact when target interactable
+				holdDuration = string.Empty;
 				
 			}
 			else if(hit.transform.tag == "Holdable") {

@@ -24,7 +24,7 @@ public class DamageVolume : Photon.MonoBehaviour {
     void OnTriggerEnter(Collider other)
     {
 
-        if (other.GetInstanceID() != ownerID && other.transform.tag == "Player")
+        if (other.transform.GetInstanceID() != ownerID && other.transform.tag == "Player")
         {
             Debug.Log("PLAYER HIT BY DAMAGE VOLUME");
             HealthSystem temp = other.GetComponent<HealthSystem>();

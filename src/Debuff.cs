@@ -10,11 +10,10 @@ public class Debuff : Photon.MonoBehaviour {
 	//Debuff's should take the player stat modifiers and then call debuff manager to assign that debuff
 	//Debuff Manager will handle the rest
 
-	public float deathTimer;
+	public float deathTimer = 1.0f;
 	public DebuffGUIItem guiItem;
 
 	public void Start () {
-		deathTimer = 1.0f;
 	}
 
 	protected void Update () {
@@ -22,7 +21,7 @@ public class Debuff : Photon.MonoBehaviour {
 
 		//Make this bitch go away
 		if (deathTimer <= 0.0f) {
-			OnRemove();
+			StartCoroutine(OnRemove());
 		}
 	}
 

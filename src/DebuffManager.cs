@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// One on-screen row. time counts down in DebuffManager.OnGUI, and PositiveInfinity means untimed,
+/// One on-screen row. time counts down in DebuffManager.Update, and PositiveInfinity means untimed,
 /// shown by name only.
 /// </summary>
 public class DebuffGUIItem : ScriptableObject {
@@ -47,7 +47,10 @@ public class DebuffManager : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		
+		// Row timers tick here, once a frame; OnGUI can run several times a frame.
+		for(int i = 0; i < guiList.Count; ++i) {
+			guiList[i].time -= Time.deltaTime;
+		}
 	}
 
 
@@ -120,9 +123,7 @@ public class DebuffManager : MonoBehaviour {
 						GUI.Label(new Rect(x, y, 200, 30), guiList[i].name + " " + guiList[i].time.ToString("F2"));
 					}
 				}
-				// Timers only tick on the owning client. Expired rows keep their index, so later
-				// rows do not move up.
-				guiList[i].time -= Time.deltaTime;
+				// Expired rows keep their index, so later rows do not move up.
 			}
 		}
 	}

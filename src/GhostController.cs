@@ -95,8 +95,9 @@ public class GhostController : Photon.MonoBehaviour
 
         if (moveDirection != Vector3.zero)
         {
-            // VelocityChange adds speed every physics step with no cap in this method, so speed
-            // keeps growing while a key is held.
+            // The old ground speed is dropped before VelocityChange adds the new one, so speed does
+            // not grow while a key is held.
+            GetComponent<Rigidbody>().velocity = new Vector3(0, GetComponent<Rigidbody>().velocity.y, 0);
             GetComponent<Rigidbody>().AddRelativeForce(moveDirection * movementSpeed, ForceMode.VelocityChange);
             // Empty move step sound was creating a nullreference exception on Title screen.
             if ((footStepSound1) != null)
@@ -106,8 +107,8 @@ public class GhostController : Photon.MonoBehaviour
         }
         else if (!isFalling)
         {
-            // Stopping input on the ground halts the body at once, with no sliding.
-            GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 0);
+            // Stopping input on the ground halts the body at once, with no sliding; a fall goes on.
+            GetComponent<Rigidbody>().velocity = new Vector3(0, GetComponent<Rigidbody>().velocity.y, 0);
         }
         movementSpeed = tempMoveSpeed;
     }
@@ -180,7 +181,7 @@ public class GhostController : Photon.MonoBehaviour
             {
                 Vector3 spawnPosition = transform.forward
                     + playerCam.transform.position;
-                GameObject pickedUpObject = PhotonNetwork.Instantiate(castPath, spawnPosition, transform.rotation * playerCam.transform.rotation
+                GameObject pickedUpObject = PhotonNetwork.Instantiate(castPath, spawnPosition, playerCam.transform.rotation
                 , 0);
                 // A fresh networked copy is spawned and thrown, and the inventory entry is
                 // removed.

@@ -101,7 +101,7 @@ public class GhostVision : Photon.MonoBehaviour {
     {
         if(photonView.isMine) {
             for (int i = 0; i < keys.Length; i++) {
-                if(keys[i] != null && keys[i].gameObject.transform.FindChild("obj_key").GetComponent<Renderer>().material != keyMaterial) {
+                if(keys[i] != null && keys[i].gameObject.transform.FindChild("obj_key").GetComponent<Renderer>().sharedMaterial != keyMaterial) {
                     keys[i].gameObject.transform.FindChild("obj_key").GetComponent<Renderer>().material = keyMaterial;
                 }
             }

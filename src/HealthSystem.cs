@@ -109,7 +109,8 @@ public class HealthSystem : Photon.MonoBehaviour
     [RPC]
     void incrementKillAmount(int killerID) {
         if ( PhotonNetwork.isMasterClient ) {
-            GameObject g = PhotonView.Find(killerID).gameObject;
+            PhotonView killerView = PhotonView.Find(killerID);
+            GameObject g = killerView != null ? killerView.gameObject : null;
             if ( g != null ) {
                 Attack gAtk = g.GetComponentInChildren<Attack>();
                 gAtk.numberOfKills++;

@@ -98,13 +98,15 @@ public class Player_Movement : MonoBehaviour
 
         if (isSprinting)
         {
-            // Energy is counted in seconds. It drains 1 per second while Shift is held and refills
-            // 1 per second, capped at sprintEnergyMax.
+            // Energy is counted in seconds. It drains 1 per second while Shift is held, down to 0
+            // where the walk speed comes back, and refills 1 per second, capped at sprintEnergyMax.
             sprintEnergy -= Time.deltaTime;
             activeSpeed = sprintSpeed;
             if (sprintEnergy <= 0)
             {
                 isSprinting = false;
+                activeSpeed = moveSpeed;
+                sprintEnergy = 0;
             }
         }
         else

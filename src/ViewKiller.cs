@@ -82,7 +82,8 @@ public class ViewKiller : Photon.MonoBehaviour
     void SetLookAt(bool isBeingLookedAt, int killerID)
     {
         // Looks the target up by view ID, so every client resolves the same object.
-        GameObject killer = PhotonView.Find(killerID).gameObject;
+        PhotonView killerView = PhotonView.Find(killerID);
+        GameObject killer = killerView != null ? killerView.gameObject : null;
         if (killer != null)
         {
             killer.GetComponentInChildren<Attack>().IsBeingLookedAt(isBeingLookedAt);

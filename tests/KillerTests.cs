@@ -41,6 +41,21 @@ public class KillerTests
     }
 
     [Fact]
+    public void ALaterSwingHitsOnceThoughTheButtonIsHeld()
+    {
+        World[] w = Play.Round();
+        World k = Play.KillerClient(w), s = w.Single(c => c != k);
+        Play.Press(k, KeyCode.Mouse0, 55); // a first swing at nobody
+        Play.Wait(60);
+        GameObject victim = Play.Me(s);
+        Play.Stand(victim, 0, 11, 0);
+        Play.Wait(2);
+        Play.Press(k, KeyCode.Mouse0, 80);
+        Play.Wait(2);
+        Assert.Equal(50, victim.GetComponent<HealthSystem>().HP);
+    }
+
+    [Fact]
     public void ADeadSurvivorLeavesARagdollAndHauntsAsAGhost()
     {
         World[] w = Play.Round(3);
@@ -76,11 +91,14 @@ public class KillerTests
         Play.Press(s, KeyCode.W);
         Assert.InRange(ghost.transform.position.z, -3.7f, -3.6f);
         Play.Press(s, KeyCode.W, 3);
-        Assert.True(ghost.transform.position.z > -2.5f);
+        Assert.InRange(ghost.transform.position.z, -2.8f, -2.6f); // 15 a second, not faster each step
         s.input.SetAxis("Mouse X", 9, 1);
         Play.Wait(1);
         Assert.Equal(45f, ghost.transform.eulerAngles.y, 1);
         float ground = ghost.transform.position.y;
+        ghost.transform.position += Vector3.up * 3; // off a ledge, no jump
+        Play.Wait(60);
+        Assert.Equal(ground, ghost.transform.position.y, 1);
         Play.Press(s, KeyCode.Space);
         Play.Wait(3);
         Assert.True(ghost.transform.position.y > ground + 0.05f);

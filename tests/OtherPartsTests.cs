@@ -9,7 +9,7 @@ public class OtherPartsTests
     [Fact]
     public void SmallPartsDoWhatTheySay()
     {
-        World[] w = Play.Room(1, 5);
+        World[] w = Play.Room(2, 5);
         World c = w[0];
         GameObject cam = Play.Named(c, "SpawnCamera");
         Quaternion before = cam.transform.rotation;
@@ -40,6 +40,7 @@ public class OtherPartsTests
         c.input.Hold(KeyCode.W, 3);
         Play.Wait(2);
         Assert.True(me.GetComponent<Animation>().IsPlaying("run"));
+        Assert.True(Play.Copy(w[1], c).GetComponent<Animation>().IsPlaying("run")); // client 2 holds no key
 
         Assert.True(Play.Named(c, "SpawnPoint1").GetComponent<SpawnPoint>().blocked);
         SpawnPoint free = c.Run(() => Play.Find<NetworkManager>(c).findAvailableSpawn());
@@ -83,6 +84,10 @@ public class OtherPartsTests
         Assert.Equal(0.6f + mover.camY.Evaluate(mover.moveTime), mover.playerCamera.transform.localPosition.y, 4);
         Play.Wait(12);
         Assert.Contains(w[0].Objects, g => g.name == "Footstep(Clone)");
+        w[0].input.Hold(KeyCode.LeftShift, 8); // past the 0.1 s of energy
+        Play.Wait(8);
+        Assert.Equal(10f, mover.activeSpeed);
+        Assert.Equal(0f, mover.sprintEnergy);
     }
 
     [Fact]

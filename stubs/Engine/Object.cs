@@ -216,6 +216,9 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) =>
             (go.world ?? World.current)?.invokes.Add(new World.Invocation { owner = this, method = methodName, time = Time.time + time });
 
+        public bool IsInvoking(string methodName) =>
+            (go.world ?? World.current)?.invokes.Any(i => ReferenceEquals(i.owner, this) && i.method == methodName) == true;
+
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             var co = new Coroutine { owner = this, routine = routine };

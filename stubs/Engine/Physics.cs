@@ -240,9 +240,10 @@ namespace UnityEngine
                 }
             foreach (var pair in w.physics.touching.ToList())
             {
-                if (seen.Contains(pair.Key)) continue;
-                w.physics.touching.Remove(pair.Key);
                 Collider a = pair.Key.Item1, b = pair.Key.Item2;
+                // A pair switched off by its own message enters anew when switched on again.
+                if (seen.Contains(pair.Key) && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy) continue;
+                w.physics.touching.Remove(pair.Key);
                 if (pair.Value && !a.destroyed && !b.destroyed && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy && a.enabled && b.enabled)
                 {
                     SendTo(a.gameObject, "OnTriggerExit", b);
