@@ -24,9 +24,9 @@ public class GhostVision : Photon.MonoBehaviour {
                 
                 Shader outlineShader = Shader.Find("Outlined/Silhouetted Diffuse");
                 
-                //Desk and drawer
+                //Desk and drawer, for a key that still lies in its desk (not a dropped or carried one)
 
-                if(keys[i].gameObject.transform.parent.parent.FindChild("obj_desk") != null) {
+                if(keys[i].gameObject.transform.parent != null && keys[i].gameObject.transform.parent.parent != null && keys[i].gameObject.transform.parent.parent.FindChild("obj_desk") != null) {
                 keys[i].gameObject.transform.parent.parent.FindChild("obj_desk").GetComponent<Renderer>().material.shader = outlineShader;
                 keys[i].gameObject.transform.parent.parent.FindChild("obj_desk").GetComponent<Renderer>().material.SetColor("_Color", keyPartColor);
                 keys[i].gameObject.transform.parent.parent.FindChild("obj_desk").GetComponent<Renderer>().material.SetColor("_OutlineColor", keyPartColor);
@@ -34,7 +34,7 @@ public class GhostVision : Photon.MonoBehaviour {
                 }
                 
 
-                if(keys[i].gameObject.transform.parent.FindChild("obj_desk_drawer") != null) {
+                if(keys[i].gameObject.transform.parent != null && keys[i].gameObject.transform.parent.FindChild("obj_desk_drawer") != null) {
                 keys[i].gameObject.transform.parent.FindChild("obj_desk_drawer").GetComponent<Renderer>().material.shader = outlineShader;
                 keys[i].gameObject.transform.parent.FindChild("obj_desk_drawer").GetComponent<Renderer>().material.SetColor("_Color", keyPartColor);
                 keys[i].gameObject.transform.parent.FindChild("obj_desk_drawer").GetComponent<Renderer>().material.SetColor("_OutlineColor", keyPartColor);
@@ -101,7 +101,7 @@ public class GhostVision : Photon.MonoBehaviour {
     {
         if(photonView.isMine) {
             for (int i = 0; i < keys.Length; i++) {
-                if(keys[i] != null && keys[i].gameObject.transform.FindChild("obj_key").GetComponent<Renderer>().sharedMaterial != keyMaterial) {
+                if(keys[i] != null && keys[i].gameObject.transform.FindChild("obj_key") != null && keys[i].gameObject.transform.FindChild("obj_key").GetComponent<Renderer>().sharedMaterial != keyMaterial) {
                     keys[i].gameObject.transform.FindChild("obj_key").GetComponent<Renderer>().material = keyMaterial;
                 }
             }

@@ -62,9 +62,12 @@ public class KillerTests
         World k = Play.KillerClient(w), s = w.First(c => c != k);
         World master = w[0];
         Color shirt = Play.Me(s).GetComponent<PlayerInfo>().shirtColor;
+        Play.Stand(Play.Me(s), 8, -10);
+        Play.Press(s, KeyCode.E); // holds the attic key when it dies
         Play.Stand(Play.Me(s), 0, -6);
         Play.Press(s, KeyCode.P);
         Play.Wait(3);
+        foreach (World c in w) Assert.NotNull(Play.Named(c, "key(Clone)"));
         foreach (World c in w)
         {
             GameObject ragdoll = Play.Named(c, "Ragdoll(Clone)");
