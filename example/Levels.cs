@@ -31,7 +31,7 @@ namespace Example
         /*
          * Level 1, the house. The floor's top is y = 0 and a standing player's centre is at y = 1.05
          * (camera 1.65). Spawn points face +z (north) along z = -10 at x = -10, -6, -2, 2, 6, 10 (the
-         * first player to join a room gets number 1 at x = -6, the second number 2 at x = -2); points 6
+         * first player to join a room gets number 0 at x = -10, the second number 1 at x = -6); points 6
          * to 20 stand in rows of six behind them, at z = -12, -14 and -16. Every
          * usable thing stands on the row z = -7, three steps north of the spawn points, so that E
          * reaches it from the row z = -10 when the player stands at its x:

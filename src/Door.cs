@@ -27,7 +27,7 @@ public class Door : Interactable
             }
             // The lerp factor is deltaTime * 0.05, so each frame closes only a small fraction of
             // the remaining turn.
-            transform.rotation = Quaternion.Lerp(transform.rotation, new Quaternion(0.0f, rotationAmount, 0.0f, 0.0f), Time.deltaTime * 0.05f);
+            transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(0.0f, rotationAmount, 0.0f), Time.deltaTime * 0.05f);
             currentRotation += 0.05f;
         }
     }

@@ -17,9 +17,9 @@ public class DoorForce : Interactable {
 
     public override void Interact(GameObject caller)
     {
-        // The push grows with distance. A caller 2 units away gives a force of 20, applied along
-        // the door's local axes.
+        // The push grows with distance. A caller 2 units away gives a force of 20, applied in world
+        // space, away from the caller.
         Vector3 pos = (this.transform.position - caller.transform.position);
-        GetComponent<Rigidbody>().AddRelativeForce(pos * force);
+        GetComponent<Rigidbody>().AddForce(pos * force);
     }
 }

@@ -28,9 +28,9 @@ public class Enabler_Volume : MonoBehaviour
             removalDelay -= Time.deltaTime;
         }
 
-        // Runs once. Initialises the ObjectiveManager if one exists and destroys everything tagged
-        // Unusable. Then disables the collider and this component.
-        if (toDelete)
+        // Runs once, after removalDelay. Initialises the ObjectiveManager if one exists and destroys
+        // everything tagged Unusable. Then disables the collider and this component.
+        if (toDelete && removalDelay <= 0f)
         {
             ObjectiveManager om = GameObject.FindObjectOfType<ObjectiveManager>();
             if ( om )

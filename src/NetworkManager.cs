@@ -66,7 +66,7 @@ public class NetworkManager : Photon.MonoBehaviour {
             lobbyCamera.GetComponent<Camera>().enabled = false;
         }
         displayNetworkState = false;
-        mySpawnNumber = PhotonNetwork.playerList.Length;
+        mySpawnNumber = PhotonNetwork.playerList.Length - 1;
         SpawnMyPlayer();
         if (PhotonNetwork.isMasterClient)
         {
@@ -122,15 +122,14 @@ public class NetworkManager : Photon.MonoBehaviour {
 
         Color colorInfo = new Color32((byte)Random.Range(0, 175), (byte)Random.Range(0, 175), (byte)Random.Range(0, 175), 255);
 
-        photonView.RPC("handlePlayerInformation", PhotonTargets.AllBuffered, myPlayerViewID, colorInfo.r, colorInfo.g, colorInfo.b);
+        photonView.RPC("handlePlayerInformation", PhotonTargets.AllBuffered, myPlayerViewID, colorInfo.r, colorInfo.g, colorInfo.b, FindObjectOfType<InfoManager>().getPlayerInfo());
 	}
 
     [RPC]
-    private void handlePlayerInformation(int userID, float r, float g, float b)
+    private void handlePlayerInformation(int userID, float r, float g, float b, string username)
     {
         GameObject myPlayer = PhotonView.Find(userID).gameObject;
         PlayerInfo playerInfo = myPlayer.GetComponent<PlayerInfo>();
-        string username = FindObjectOfType<InfoManager>().getPlayerInfo();
 
         if (playerInfo != null)
         {

@@ -17,10 +17,13 @@ public class ObjectiveLayout : Photon.MonoBehaviour{
     public ObjectiveType[] mapObjectiveOrder;
     public ObjectiveType currentObjective;
 
-	// Use this for initialization
+	// Use this for initialization; only the master starts the objectives, so a late joiner keeps
+	// the progress that the buffered changes bring it.
 	void Start () {
-        currentObjective = findNextObjective(ObjectiveType.NO_OBJECTIVE);
-        this.requestObjectiveChange(currentObjective);        
+        if (PhotonNetwork.isMasterClient) {
+            currentObjective = findNextObjective(ObjectiveType.NO_OBJECTIVE);
+            this.requestObjectiveChange(currentObjective);
+        }
     }
 
     void Awake()

@@ -83,7 +83,8 @@ public class ObjectiveManager : Photon.MonoBehaviour
                 if (!currentSpawn.occupied)
                 {
                     int objectiveID = PhotonNetwork.AllocateViewID();
-                    photonView.RPC("SpawnAtPoint", PhotonTargets.AllBuffered, objectivePrefab, objectiveID, randomIndex);
+                    // The spawn's place, not the index in this client's own list, names it on every client.
+                    photonView.RPC("SpawnAtPoint", PhotonTargets.AllBuffered, objectivePrefab, objectiveID, currentSpawn.transform.position);
                 }
             }
             else
@@ -94,9 +95,9 @@ public class ObjectiveManager : Photon.MonoBehaviour
     } // end SpawnRandomObjective method
 
     [RPC]
-    private void SpawnAtPoint(string objectivePrefabstring, int objectiveID, int index)
+    private void SpawnAtPoint(string objectivePrefabstring, int objectiveID, Vector3 spawnPosition)
     {
-        ObjectiveSpawn currentSpawn = this.objectiveSpawns[index];
+        ObjectiveSpawn currentSpawn = System.Array.Find(FindObjectsOfType<ObjectiveSpawn>(), sp => sp.transform.position == spawnPosition);
         GameObject spawnedObjective = Instantiate(objectivePrefab, currentSpawn.transform.position, Quaternion.identity) as GameObject;
         spawnedObjective.GetPhotonView().viewID = objectiveID;
 

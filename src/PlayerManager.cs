@@ -73,7 +73,8 @@ public class PlayerManager : Photon.MonoBehaviour {
             gameReady = false;
 
             //get the spawn point of the killer
-            killerSpawn = GameObject.Find("KillerSpawn").transform;
+            GameObject killerSpawnObject = GameObject.Find("KillerSpawn");
+            killerSpawn = killerSpawnObject ? killerSpawnObject.transform : null;
 
             if(killerSpawn == null)
             {
@@ -180,7 +181,8 @@ public class PlayerManager : Photon.MonoBehaviour {
                     // READY needs at least readyCount spawned Player objects. Switching to PLAYING
                     // makes selection happen only once per round.
                     Debug.Log("GAME READY: Selecting Killer...");
-                    killerSpawn = GameObject.Find("KillerSpawn").transform;
+                    GameObject killerSpawnObject = GameObject.Find("KillerSpawn");
+                    killerSpawn = killerSpawnObject ? killerSpawnObject.transform : null;
                     handleSelection();
                     CURRENT_STATE = GameState.PLAYING;
                     PhotonNetwork.room.open = false;
@@ -325,7 +327,7 @@ public class PlayerManager : Photon.MonoBehaviour {
     //function to check whether or not a killer has been selected yet
     public void SetSelfAsKiller(GameObject go)
     {
-        if(CheckForKiller() == null)
+        if(!killerFound && CheckForKiller() == null)
         {
             Debug.Log("I am the killer");
             GameObject tempPlayer = go;
@@ -385,7 +387,8 @@ public class PlayerManager : Photon.MonoBehaviour {
 
 
         //make sure that we can use this layer before teleporting the killer there
-        killerSpawn = GameObject.Find("KillerSpawn").transform;
+        GameObject killerSpawnObject = GameObject.Find("KillerSpawn");
+        killerSpawn = killerSpawnObject ? killerSpawnObject.transform : null;
 
         if (!killerSpawn)
         {
@@ -421,7 +424,6 @@ public class PlayerManager : Photon.MonoBehaviour {
         {
             CURRENT_STATE = GameState.ENDING;
             switchPlayerCameras();
-            CURRENT_STATE = GameState.LOADING;
             Invoke("ResetLevel", 5f);
         }
     }
@@ -432,7 +434,6 @@ public class PlayerManager : Photon.MonoBehaviour {
         {
             CURRENT_STATE = GameState.ENDING;
             switchPlayerCameras(message);
-            CURRENT_STATE = GameState.LOADING;
             Invoke("ResetLevel", 5f);
         }
     }
@@ -539,8 +540,10 @@ public class PlayerManager : Photon.MonoBehaviour {
 
     public void ResetLevel()
     {
-        // The current scene index is sent so every client reloads the same level.
+        // The current scene index is sent so every client reloads the same level. ENDING shows its
+        // game-over label until this reload starts.
         int indexLevel = Application.loadedLevel;
+        CURRENT_STATE = GameState.LOADING;
 
         if (PhotonNetwork.isMasterClient)
         {

@@ -8,7 +8,7 @@ public class KeyTests
     [Fact]
     public void TheExitKeyUnlocksTheExitDoorForAll()
     {
-        World[] w = Play.Room(2, 5);
+        World[] w = Play.Room(3, 5, 2);
         GameObject me = Play.Me(w[1]);
         Assert.True(Play.Shows(w[1], "[AtticKey]") && Play.Shows(w[1], "[MagnifyingGlass]"));
 
@@ -25,12 +25,15 @@ public class KeyTests
         Play.Stand(me, 14, -10);
         Play.Press(w[1], KeyCode.E);
         Play.Wait(2);
-        foreach (World c in w)
+        foreach (World c in w.Take(2))
         {
             Assert.True(Play.Shows(c, "Label (10,650,400,25) Attic door unlocked!"));
             Assert.Equal(ObjectiveLayout.ObjectiveType.EXIT_KEY, Play.Find<ObjectiveLayout>(c).currentObjective);
         }
         Assert.Null(me.GetComponent<Key>());
+        w[2].input.Click("Join Server"); // a late joiner keeps the progress
+        Play.Wait(4);
+        foreach (World c in w) Assert.Equal(ObjectiveLayout.ObjectiveType.EXIT_KEY, Play.Find<ObjectiveLayout>(c).currentObjective);
 
         Play.Stand(me, 12, -10);
         Play.Press(w[1], KeyCode.E);
@@ -52,8 +55,11 @@ public class KeyTests
     [Fact]
     public void TheObjectiveManagerSpawnsKeysAndTheEnablerVolumeClearsTheWay()
     {
-        World[] w = Play.Room(2, 5);
+        World[] w = Play.Room(3, 5, 2);
         Play.Wait(30);
+        Assert.NotNull(Play.Named(w[0], "Old Crate")); // until the removal delay of 5 s
+        w[2].input.Click("Join Server"); // a late joiner gets the keys too
+        Play.Wait(260);
         foreach (World c in w)
         {
             GameObject[] spawned = c.Objects.Where(g => g.name == "ObjectiveKey(Clone)").ToArray();

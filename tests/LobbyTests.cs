@@ -87,11 +87,20 @@ public class LobbyTests
     [Fact]
     public void JoiningPlayersSpawnNamedAndColouredOnAllClients()
     {
-        World[] w = Play.Room(6, 20);
+        World[] w = Play.Room(6, 20, 5);
         GameObject p1 = Play.Me(w[0]), p2 = Play.Me(w[1]);
-        Assert.Equal(new Vector3(-6, 1.05f, -10), p1.transform.position);
-        Assert.Equal(new Vector3(-2, 1.05f, -10), p2.transform.position);
-        Assert.Equal(new Vector3(-10, 1.05f, -12), Play.Me(w[5]).transform.position);
+        w[5].input.Type(3, "P6");
+        Play.Wait(1);
+        w[5].input.Click("Join Server");
+        for (int frame = 0; frame < 3; frame++) // the late joiner's copies carry their owners' names from the start
+        {
+            Play.Wait(1);
+            GameObject copy = w[5].Objects.FirstOrDefault(g => g.tag == "Player" && g.GetComponent<PhotonView>()?.viewID == p1.GetComponent<PhotonView>().viewID);
+            if (copy != null) Assert.Equal("P1", copy.GetComponent<PlayerInfo>().PlayerName);
+        }
+        Assert.Equal(new Vector3(-10, 1.05f, -10), p1.transform.position);
+        Assert.Equal(new Vector3(-6, 1.05f, -10), p2.transform.position);
+        Assert.Equal(new Vector3(10, 1.05f, -10), Play.Me(w[5]).transform.position);
         Assert.True(p2.GetComponentInChildren<Camera>().enabled);
         Assert.True(p2.GetComponent<Controller>().enabled);
         Assert.True(p2.GetComponent<UnityStandardAssets.Characters.FirstPerson.FirstPersonController>().enabled);

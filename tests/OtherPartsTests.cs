@@ -42,13 +42,13 @@ public class OtherPartsTests
         Assert.True(me.GetComponent<Animation>().IsPlaying("run"));
         Assert.True(Play.Copy(w[1], c).GetComponent<Animation>().IsPlaying("run")); // client 2 holds no key
 
-        Assert.True(Play.Named(c, "SpawnPoint1").GetComponent<SpawnPoint>().blocked);
+        Assert.True(Play.Named(c, "SpawnPoint0").GetComponent<SpawnPoint>().blocked);
         SpawnPoint free = c.Run(() => Play.Find<NetworkManager>(c).findAvailableSpawn());
-        Assert.Equal("SpawnPoint0", free.name);
+        Assert.Equal("SpawnPoint2", free.name);
         Assert.True(free.blocked);
         Play.Stand(me, 10, 10);
         Play.Wait(2);
-        Assert.False(Play.Named(c, "SpawnPoint1").GetComponent<SpawnPoint>().blocked);
+        Assert.False(Play.Named(c, "SpawnPoint0").GetComponent<SpawnPoint>().blocked);
     }
 
     [Fact]

@@ -45,6 +45,7 @@ public class StunFlashlightTests
         me.tag = "Player";
         Assert.Null(me.GetComponent<Flashlight>());
 
+        Play.Stand(me, -2, -10);
         Play.Press(w[1], KeyCode.E);
         Assert.True(Play.Shows(w[1], "Picked up...flashlight"));
         Assert.True(Play.Shows(w[1], "[Flashlight]"));

@@ -13,8 +13,8 @@ public class UsingTests
         Play.Stand(me, -10, -10);
         Play.Press(w[1], KeyCode.E);
         w[2].input.Click("Join Server"); // a late joiner sees the door opening too
-        Play.Wait(5);
-        foreach (World c in w) Assert.NotEqual(Quaternion.identity, Play.Named(c, "Door").transform.rotation);
+        Play.Wait(50);
+        foreach (World c in w) Assert.InRange(Play.Named(c, "Door").transform.eulerAngles.y, 0.5f, 30f); // towards 30 degrees
 
         Play.Stand(me, -8, -10);
         Play.Press(w[1], KeyCode.E);
@@ -22,6 +22,7 @@ public class UsingTests
 
         Play.Stand(me, 2, -10);
         Vector3 doorAt = Play.Named(w[1], "DoorForce").transform.position;
+        Play.Named(w[1], "DoorForce").transform.rotation = Quaternion.Euler(0, 90, 0); // a door hung sideways
         Play.Press(w[1], KeyCode.E);
         Assert.True(Play.Named(w[1], "DoorForce").transform.position.z > doorAt.z + 0.01f);
 
