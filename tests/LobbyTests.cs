@@ -95,7 +95,7 @@ public class LobbyTests
         for (int frame = 0; frame < 3; frame++) // the late joiner's copies carry their owners' names from the start
         {
             Play.Wait(1);
-            GameObject copy = w[5].Objects.FirstOrDefault(g => g.tag == "Player" && g.GetComponent<PhotonView>()?.viewID == p1.GetComponent<PhotonView>().viewID);
+            GameObject copy = Play.Copy(w[5], w[0]);
             if (copy != null) Assert.Equal("P1", copy.GetComponent<PlayerInfo>().PlayerName);
         }
         Assert.Equal(new Vector3(-10, 1.05f, -10), p1.transform.position);
