@@ -48,7 +48,7 @@ public class CreateEffect : Photon.MonoBehaviour {
     {
         // Offset uses this client's current forward vector, not the rotation sent with the RPC.
         GameObject effectObj = Instantiate(glowingOrb, position + transform.forward * spawnDistance,
-                rotation) as GameObject;
+                rotation);
         DestroyParticle(effectObj, effectTime);
         // Destory particle effect after a certain amount of time.
     }

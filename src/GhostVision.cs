@@ -11,7 +11,7 @@ public class GhostVision : Photon.MonoBehaviour {
          if (photonView.isMine) {
             GameObject[] temp = GameObject.FindGameObjectsWithTag("Ghost Wall");
             GameObject[] killers = GameObject.FindGameObjectsWithTag("Player");
-            keys = FindObjectsOfType<Key>() as Key[];
+            keys = FindObjectsOfType<Key>();
             //Handles key shaders/ materials
             for (int i=0; i < keys.Length; i++) {
                 Color keyPartColor;

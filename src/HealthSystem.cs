@@ -238,7 +238,7 @@ public class HealthSystem : Photon.MonoBehaviour
     void SpawnRagdoll() {
         if (!bodySpawned && photonView.isMine) {
             Transform tempTransform = this.gameObject.transform;
-            Color32 playerColor = (Color32)this.GetComponent<PlayerInfo>().shirtColor;
+            Color32 playerColor = this.GetComponent<PlayerInfo>().shirtColor;
             this.GetComponent<Rigidbody>().isKinematic = true; 
             photonView.RPC("onSpawnRagdoll", PhotonTargets.AllBuffered, tempTransform.position, tempTransform.rotation, playerColor.r, playerColor.g, playerColor.b);
         }
@@ -253,10 +253,10 @@ public class HealthSystem : Photon.MonoBehaviour
             temp[i].enabled = false;
         }
         
-        GameObject prefab = Resources.Load<GameObject>("Ragdoll") as GameObject;
+        GameObject prefab = Resources.Load<GameObject>("Ragdoll");
         if ( prefab ) {
-            deadBody = Instantiate(prefab, pos, rotation) as GameObject;
-            Color myColor = (Color)new Color32(r, g, b, 255);
+            deadBody = Instantiate(prefab, pos, rotation);
+            Color myColor = new Color32(r, g, b, 255);
             ColorChange [] temp2 = deadBody.GetComponentsInChildren<ColorChange>();
             for(int i=0; i < temp2.Length; i++)
             {

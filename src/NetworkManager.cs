@@ -141,7 +141,7 @@ public class NetworkManager : Photon.MonoBehaviour {
             playerInfo.PlayerName = username;
             playerInfo.shirtColor = new Color(r, g, b);
 
-            ColorChange[] colorSet = (ColorChange[])myPlayer.GetComponentsInChildren<ColorChange>();
+            ColorChange[] colorSet = myPlayer.GetComponentsInChildren<ColorChange>();
 
             for (int i = 0; i < colorSet.Length; i++)
             {
@@ -197,7 +197,7 @@ public class NetworkManager : Photon.MonoBehaviour {
     [RPC]
     private void SpawnPlayer(Vector3 position, Quaternion rotation)
     {        
-            GameObject myPlayerGO = Instantiate(Resources.Load<GameObject>("PlayerPrefab"), position, rotation) as GameObject;
+            GameObject myPlayerGO = Instantiate(Resources.Load<GameObject>("PlayerPrefab"), position, rotation);
             if (photonView.isMine)
             {                
                     ActivatePlayer(myPlayerGO);

@@ -66,7 +66,7 @@ public class ObjectiveManager : Photon.MonoBehaviour
     [RPC]
     private void SpawnAtPlayerLocation(string objectivePrefabstring, int objectiveID, Vector3 spawnLocation)
     {
-        GameObject spawnedObjective = Instantiate(objectivePrefab, spawnLocation, Quaternion.identity) as GameObject;
+        GameObject spawnedObjective = Instantiate(objectivePrefab, spawnLocation, Quaternion.identity);
         spawnedObjective.GetPhotonView().viewID = objectiveID;
         Debug.Log("Objective spawned at " + spawnLocation);
     }
@@ -98,7 +98,7 @@ public class ObjectiveManager : Photon.MonoBehaviour
     private void SpawnAtPoint(string objectivePrefabstring, int objectiveID, Vector3 spawnPosition)
     {
         ObjectiveSpawn currentSpawn = System.Array.Find(FindObjectsOfType<ObjectiveSpawn>(), sp => sp.transform.position == spawnPosition);
-        GameObject spawnedObjective = Instantiate(objectivePrefab, currentSpawn.transform.position, Quaternion.identity) as GameObject;
+        GameObject spawnedObjective = Instantiate(objectivePrefab, currentSpawn.transform.position, Quaternion.identity);
         spawnedObjective.GetPhotonView().viewID = objectiveID;
 
         int parentID = currentSpawn.gameObject.transform.parent.gameObject.GetComponent<PhotonView>().viewID;
