@@ -63,7 +63,6 @@ public class Attack : Photon.MonoBehaviour {
             if (!hasAttacked)
             {
                 chargingTime += Time.deltaTime;
-                int killer_id = photonView.viewID;
             }
             
             if (!hasAttacked && chargingTime >= maxChargingTime && GetComponentInParent<Stun_Debuff>() == null && 

@@ -144,8 +144,7 @@ public class ChatManager : Photon.MonoBehaviour
 
     public void queueMessage(string message)
     {
-        int charCount = chatBox.Count();
-        if (charCount >= this.activeMessages)
+        if (chatBox.Count() >= this.activeMessages)
         {
             deleteOldestEntry();
         }
@@ -154,8 +153,7 @@ public class ChatManager : Photon.MonoBehaviour
 
     public void queueMessage(string message, Color color)
     {
-        int charCount = chatBox.Count();
-        if (charCount >= this.activeMessages)
+        if (chatBox.Count() >= this.activeMessages)
         {
             deleteOldestEntry();
         }
@@ -170,8 +168,7 @@ public class ChatManager : Photon.MonoBehaviour
 
     public void queueMessage(string sender, string message, Color color)
     {
-        int charCount = chatBox.Count();
-        if (charCount >= this.activeMessages)
+        if (chatBox.Count() >= this.activeMessages)
         {
             deleteOldestEntry();
         }

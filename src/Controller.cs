@@ -173,7 +173,6 @@ public class Controller : Photon.MonoBehaviour
             if (transform.tag == "Player" || transform.tag == "Ghost")//Human
             {
                 Debug.Log("human player interaction");
-                Vector3 rayOrigin = transform.forward;
                 RaycastHit hit;
                 // The ray starts half a unit in front of the camera and reaches 3.5, so it hits
                 // things between 0.5 and 4 units from the camera.
@@ -197,7 +196,6 @@ public class Controller : Photon.MonoBehaviour
         // Holding E calls Interact on the Holdable every frame the key stays down.
         if (Input.GetKey(KeyCode.E))
         {
-            Vector3 rayOrigin = transform.forward;
             RaycastHit hit;
             if (Physics.Raycast((playerCam.transform.position + playerCam.transform.forward * 0.5f), playerCam.transform.forward, out hit, 3.5f))
             {

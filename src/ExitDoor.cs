@@ -110,10 +110,6 @@ public class ExitDoor : Interactable
 			ObjectiveLayout nextObjectiveBuilder = GameObject.FindObjectOfType<ObjectiveLayout> ();
 			switch (this.keyName) {
 			case "Exit":
-				string[] descrip = new string[]{
-					"GUIIcons/Escape",
-					string.Empty
-				};
 				nextObjective = nextObjectiveBuilder.findNextObjective (ObjectiveLayout.ObjectiveType.EXIT_DOOR);
 				nextObjectiveBuilder.requestObjectiveChange (nextObjective);
 				break;

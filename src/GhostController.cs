@@ -148,7 +148,6 @@ public class GhostController : Photon.MonoBehaviour
             !this.gameObject.GetComponentInChildren<Attack>().enabled) || this.transform.tag == "Ghost"))
         {
             Debug.Log("human player interaction");
-            Vector3 start = transform.forward;
             RaycastHit hit;
             // The ray starts half a unit ahead of the camera so it misses the player's own
             // collider, and reaches 3.5 units.

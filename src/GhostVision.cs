@@ -77,8 +77,7 @@ public class GhostVision : Photon.MonoBehaviour {
                 }
             }
 
-			Color tempLight = new Color(0.15f, 0.15f, 0.15f, 1);
-            RenderSettings.ambientLight = tempLight;
+            RenderSettings.ambientLight = new Color(0.15f, 0.15f, 0.15f, 1);
 
             Camera camera = this.GetComponentInChildren<Camera>();
             if (camera) {

@@ -115,8 +115,7 @@ public class HealthSystem : Photon.MonoBehaviour
                 Attack gAtk = g.GetComponentInChildren<Attack>();
                 gAtk.numberOfKills++;
                 int numOfKils = gAtk.numberOfKills;
-                float temp = 15+10f * numOfKils;
-                g.GetComponent<DebuffManager>().AddDebuff("just killed",temp);
+                g.GetComponent<DebuffManager>().AddDebuff("just killed", 15+10f * numOfKils);
                 Debug.Log("KILLER JUSTKILL DEBUFF ADDED: " + numOfKils);
             }
         }
@@ -225,7 +224,6 @@ public class HealthSystem : Photon.MonoBehaviour
 
     void remove() {
         Debug.Log("PLAYER DIED");
-        Transform playerPos = this.transform;
         Destroy(this.transform.gameObject);
     }
 
@@ -237,10 +235,9 @@ public class HealthSystem : Photon.MonoBehaviour
 
     void SpawnRagdoll() {
         if (!bodySpawned && photonView.isMine) {
-            Transform tempTransform = this.gameObject.transform;
             Color32 playerColor = this.GetComponent<PlayerInfo>().shirtColor;
             this.GetComponent<Rigidbody>().isKinematic = true; 
-            photonView.RPC("onSpawnRagdoll", PhotonTargets.AllBuffered, tempTransform.position, tempTransform.rotation, playerColor.r, playerColor.g, playerColor.b);
+            photonView.RPC("onSpawnRagdoll", PhotonTargets.AllBuffered, transform.position, transform.rotation, playerColor.r, playerColor.g, playerColor.b);
         }
     }
     

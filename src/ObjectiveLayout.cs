@@ -60,15 +60,13 @@ public class ObjectiveLayout : Photon.MonoBehaviour{
         }
         else
         {
-            nextObjective = mapObjectiveOrder[i + 1];
-            return nextObjective;
+            return mapObjectiveOrder[i + 1];
         }
     }
 
     public void requestObjectiveChange(ObjectiveType nextObjective)
     {
-        int nextObj = (int) nextObjective;
-        photonView.RPC("changeObjective", PhotonTargets.AllBuffered, nextObj);
+        photonView.RPC("changeObjective", PhotonTargets.AllBuffered, (int) nextObjective);
         changeAllObjectives(nextObjective);
     }
 

@@ -330,10 +330,8 @@ public class PlayerManager : Photon.MonoBehaviour {
         if(!killerFound && CheckForKiller() == null)
         {
             Debug.Log("I am the killer");
-            GameObject tempPlayer = go;
-
             //get the viewID of the player
-            int playerID = tempPlayer.GetPhotonView().viewID;
+            int playerID = go.GetPhotonView().viewID;
 
             //send it to the rest of the players
             photonView.RPC("ActivateKiller", PhotonTargets.AllBuffered, playerID);
@@ -341,13 +339,13 @@ public class PlayerManager : Photon.MonoBehaviour {
             killerFound = true;
             gameReady = true;
 
-            tempPlayer.GetComponent<ChatManager>().queueMessage("You are the killer!");
+            go.GetComponent<ChatManager>().queueMessage("You are the killer!");
 
-            tempPlayer.GetComponent<Inventory>().enabled = false;
-            tempPlayer.GetComponent<InventoryGUI>().enabled = false;
-            tempPlayer.GetComponent<PassiveInventoryGUI>().enabled = false;
-            tempPlayer.GetComponent<Sanity>().enabled = false;
-            tempPlayer.GetComponent<ViewKiller>().enabled = false;
+            go.GetComponent<Inventory>().enabled = false;
+            go.GetComponent<InventoryGUI>().enabled = false;
+            go.GetComponent<PassiveInventoryGUI>().enabled = false;
+            go.GetComponent<Sanity>().enabled = false;
+            go.GetComponent<ViewKiller>().enabled = false;
         }
     }
 
@@ -444,8 +442,6 @@ public class PlayerManager : Photon.MonoBehaviour {
         GameObject[] ghosts = GameObject.FindGameObjectsWithTag("Ghost");
 
         SpawnCamera sc = FindObjectOfType<SpawnCamera>();
-
-        bool switched = false;
 
         // Without a SpawnCamera in the scene, no object is switched.
         if(sc)
