@@ -49,8 +49,8 @@ public class Book : Interactable
         GameObject caller = PhotonView.Find(callerID).gameObject;
         // The result of AddBook decides the book's fate: only a false result sends deleteObject to
         // all clients.
-        bool b = caller.GetComponent<Inventory>().AddBook();
-        if(!b)
+        bool isRefused = caller.GetComponent<Inventory>().AddBook();
+        if(!isRefused)
         {
             photonView.synchronization = ViewSynchronization.UnreliableOnChange;
 

@@ -63,8 +63,8 @@ public class ChatManager : Photon.MonoBehaviour
            
             if (ChatManager.usingChat && chatBoxButtonUp)
             {
-                bool shiftEnter = Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Return;
-                if (shiftEnter)
+                bool returnPressed = Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Return;
+                if (returnPressed)
                 {
                     if (this.inputField != null && inputField != string.Empty)
                     {

@@ -224,20 +224,20 @@ public class Controller : Photon.MonoBehaviour
             {
                 if (playerInventory.GetThrowableObjSize() > 0) // The item can actually be thrown
                 {
-                    string temp = playerInventory.GetObjectInInventory();  // Don't call GetObjectinInventory multiple times... 
+                    string prefabName = playerInventory.GetObjectInInventory();  // Don't call GetObjectinInventory multiple times... 
 
-                    if (temp != null && temp != string.Empty)
+                    if (prefabName != null && prefabName != string.Empty)
                     {
 
 
 
-                        Vector3 tempP = transform.forward + playerCam.transform.position;
+                        Vector3 spawnPosition = transform.forward + playerCam.transform.position;
 
                         GetComponent<Animation_Manager>().PlayThrowAnimation();
 
                         // Spawns on the network one unit along the body's forward from the camera
                         // position, turned as the camera, whose rotation already holds the body's.
-                        GameObject throwAbleObject = PhotonNetwork.Instantiate(temp, tempP, playerCam.transform.rotation, 0);
+                        GameObject throwAbleObject = PhotonNetwork.Instantiate(prefabName, spawnPosition, playerCam.transform.rotation, 0);
                         // Every client, including this one, gets the thrower's view id.
                         throwAbleObject.GetPhotonView().RPC("requestThrow", PhotonTargets.All, gameObject.GetPhotonView().viewID); //Testing with RPC
 

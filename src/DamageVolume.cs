@@ -27,8 +27,8 @@ public class DamageVolume : Photon.MonoBehaviour {
         if (other.transform.GetInstanceID() != ownerID && other.transform.tag == "Player")
         {
             Debug.Log("PLAYER HIT BY DAMAGE VOLUME");
-            HealthSystem temp = other.GetComponent<HealthSystem>();
-            if (temp != null)
+            HealthSystem health = other.GetComponent<HealthSystem>();
+            if (health != null)
             {
                 if (BackstabDamage != 0)
                 {
@@ -40,17 +40,17 @@ public class DamageVolume : Photon.MonoBehaviour {
 
                     if (angleDiff >= -angleLimit && angleDiff <= angleLimit)
                     {
-                        temp.GetComponent<PhotonView>().RPC("requestDamage", PhotonTargets.All, BackstabDamage);
+                        health.GetComponent<PhotonView>().RPC("requestDamage", PhotonTargets.All, BackstabDamage);
                         Debug.Log("BACKSTABBED");
                     }
                     else
                     {
-                        temp.GetComponent<PhotonView>().RPC("requestDamage", PhotonTargets.All, Damage);
+                        health.GetComponent<PhotonView>().RPC("requestDamage", PhotonTargets.All, Damage);
                     }
                 }
                 else
                 {
-                    temp.GetComponent<PhotonView>().RPC("requestDamage", PhotonTargets.All, Damage);
+                    health.GetComponent<PhotonView>().RPC("requestDamage", PhotonTargets.All, Damage);
                 }
             }
             this.gameObject.SetActive(false);

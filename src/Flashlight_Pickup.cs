@@ -45,10 +45,10 @@ public class Flashlight_Pickup : Interactable
                 if(inventory)
                 {
                     //add the item to the players inventory
-                    InventoryItem temp = ScriptableObject.CreateInstance<InventoryItem>();
-                    temp.initItem("Flashlight", string.Empty);
+                    InventoryItem flashlightItem = ScriptableObject.CreateInstance<InventoryItem>();
+                    flashlightItem.initItem("Flashlight", string.Empty);
 
-                    inventory.Add(temp);
+                    inventory.Add(flashlightItem);
                 }
             }
             else

@@ -9,8 +9,8 @@ public class GhostVision : Photon.MonoBehaviour {
     void Start() {
         
          if (photonView.isMine) {
-            GameObject[] temp = GameObject.FindGameObjectsWithTag("Ghost Wall");
-            GameObject[] killers = GameObject.FindGameObjectsWithTag("Player");
+            GameObject[] ghostWalls = GameObject.FindGameObjectsWithTag("Ghost Wall");
+            GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
             keys = FindObjectsOfType<Key>();
             //Handles key shaders/ materials
             for (int i=0; i < keys.Length; i++) {
@@ -52,10 +52,10 @@ public class GhostVision : Photon.MonoBehaviour {
                 }
             }
             
-            foreach ( GameObject killer in killers) {
-                Debug.Log("PlayerID: " + killer.GetPhotonView().viewID);
-                if(killer.GetComponentInChildren<Attack>().GetEnabled()) {
-                    setKillerMaterial(KillerMaterial, killer); 
+            foreach ( GameObject player in players) {
+                Debug.Log("PlayerID: " + player.GetPhotonView().viewID);
+                if(player.GetComponentInChildren<Attack>().GetEnabled()) {
+                    setKillerMaterial(KillerMaterial, player); 
                 }
             }
             
@@ -90,8 +90,8 @@ public class GhostVision : Photon.MonoBehaviour {
                     edect.enabled = true;
                 }
             }
-            for (int i = 0; i < temp.Length; i++) {
-                setTransparency(temp[i]);
+            for (int i = 0; i < ghostWalls.Length; i++) {
+                setTransparency(ghostWalls[i]);
             }
         }
     }

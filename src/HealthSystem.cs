@@ -244,28 +244,28 @@ public class HealthSystem : Photon.MonoBehaviour
     [RPC]
     void onSpawnRagdoll(Vector3 pos, Quaternion rotation, byte r, byte g, byte b) {
         //Hide the skinned mesh renderers
-        SkinnedMeshRenderer[] temp = this.GetComponentsInChildren<SkinnedMeshRenderer>();
-        for ( int i=0; i < temp.Length; i++ )
+        SkinnedMeshRenderer[] renderers = this.GetComponentsInChildren<SkinnedMeshRenderer>();
+        for ( int i=0; i < renderers.Length; i++ )
         {
-            temp[i].enabled = false;
+            renderers[i].enabled = false;
         }
         
         GameObject prefab = Resources.Load<GameObject>("Ragdoll");
         if ( prefab ) {
             deadBody = Instantiate(prefab, pos, rotation);
             Color myColor = new Color32(r, g, b, 255);
-            ColorChange [] temp2 = deadBody.GetComponentsInChildren<ColorChange>();
-            for(int i=0; i < temp2.Length; i++)
+            ColorChange [] colorSet = deadBody.GetComponentsInChildren<ColorChange>();
+            for(int i=0; i < colorSet.Length; i++)
             {
-                temp2[i].updateColor(myColor);
+                colorSet[i].updateColor(myColor);
             }
             bodySpawned = true;
         }
     }
 
     void HandleKillerCheck() {
-        Attack temp = this.GetComponentInChildren<Attack>();
-        if ( temp && temp.enabled ) {
+        Attack attack = this.GetComponentInChildren<Attack>();
+        if ( attack && attack.enabled ) {
             //Killer was killed
             photonView.RPC("onKillerEndGame", PhotonTargets.MasterClient);
         }

@@ -577,17 +577,17 @@ public class PlayerManager : Photon.MonoBehaviour {
     public void DeletePlayers()
     {
         // Both tags are destroyed the same way, through PhotonDestroy.
-        GameObject[] killers = GameObject.FindGameObjectsWithTag("Player");
-        GameObject[] survivors = GameObject.FindGameObjectsWithTag("Ghost");
+        GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+        GameObject[] ghosts = GameObject.FindGameObjectsWithTag("Ghost");
 
-        for (int i = 0; i < killers.Length; i++)
+        for (int i = 0; i < players.Length; i++)
         {
-            killers[i].GetComponent<PhotonDestroy>().requestDestroy();
+            players[i].GetComponent<PhotonDestroy>().requestDestroy();
         }
 
-        for (int i = 0; i < survivors.Length; i++)
+        for (int i = 0; i < ghosts.Length; i++)
         {
-            survivors[i].GetComponent<PhotonDestroy>().requestDestroy();
+            ghosts[i].GetComponent<PhotonDestroy>().requestDestroy();
         }
     }
 }

@@ -40,8 +40,8 @@ public class Sphere : Interactable
     {
        GameObject caller = PhotonView.Find(callerID).gameObject;
        // Only a false result from AddSphere sends deleteObject.
-       bool b = caller.GetComponent<Inventory>().AddSphere();
-       if (!b)
+       bool isRefused = caller.GetComponent<Inventory>().AddSphere();
+       if (!isRefused)
         {
             photonView.RPC("deleteObject", PhotonTargets.All);
         }

@@ -71,12 +71,11 @@ public class Throwable : Interactable
         GameObject caller = PhotonView.Find(callerID).gameObject;
         
         Inventory playerInventory = caller.GetComponent<Inventory>();
-		// Every client runs this, so each one's inventory copy gets the item.
-		bool isSuccess = playerInventory.AddInventoryItem(item);
-        if (!isSuccess)
+		// Every client runs this, but only the caller's own client stores the item; the others are refused.
+		bool isRefused = playerInventory.AddInventoryItem(item);
+        if (!isRefused)
         {
-            // This runs on every client and each one sends the delete again to all, so
-            // deleteObject can arrive several times per client.
+            // So only the client that stored the item sends the delete to all.
             photonView.RPC("deleteObject", PhotonTargets.All);
         }
 	}

@@ -49,26 +49,26 @@ public class ViewKiller : Photon.MonoBehaviour
              *	killer's point of view and the player's camera angle. If killer is outside
              *	that angle and still in effects area, player will slowly loose their sanity.
              */
-            RaycastHit ray;
+            RaycastHit hit;
             // The ray's first hit, within sanityReductionRange, must carry an enabled Attack.
             // Anything in between blocks sight.
-            Vector3 killerTransform = obj.transform.position - playerTransform.position;
+            Vector3 killerDirection = obj.transform.position - playerTransform.position;
             // check visibility of reduction range
-            if (Physics.Raycast(playerTransform.position, killerTransform, out ray, sanityReductionRange) && photonView.isMine)
+            if (Physics.Raycast(playerTransform.position, killerDirection, out hit, sanityReductionRange) && photonView.isMine)
             {
-                Attack attack = ray.transform.gameObject.GetComponent<Attack>();
+                Attack attack = hit.transform.gameObject.GetComponent<Attack>();
                 if (attack && attack.GetEnabled())
                 {
                     // Vector3.Angle returns 0 to 180 degrees, so a value within viewForKillerAngle
                     // means facing the target.
-                    float dot = Vector3.Angle(killerTransform, playerTransform.forward);
-                    if (Mathf.Abs(dot) <= viewForKillerAngle && photonView.isMine && gameObject.GetComponent<Insanity_Debuff>() != null)
+                    float angle = Vector3.Angle(killerDirection, playerTransform.forward);
+                    if (Mathf.Abs(angle) <= viewForKillerAngle && photonView.isMine && gameObject.GetComponent<Insanity_Debuff>() != null)
                     {
                         int viewID = obj.GetPhotonView().viewID;
                         // Sent to all clients every frame while the condition holds.
                         photonView.RPC("SetLookAt", PhotonTargets.All, true, viewID);    // keep an eye on the killer
                     }
-                    else if(Mathf.Abs(dot) > viewForKillerAngle && photonView.isMine)    // outside of the killer's view. 
+                    else if(Mathf.Abs(angle) > viewForKillerAngle && photonView.isMine)    // outside of the killer's view. 
                     {
                         int viewID = obj.GetPhotonView().viewID;
                         photonView.RPC("SetLookAt", PhotonTargets.All, false, viewID);    // Set to false, since player isn't within the view angle.
