@@ -160,7 +160,7 @@ public class Controller : Photon.MonoBehaviour
         // Set before the force is added. Only OnCollisionEnter clears it, and only on a contact
         // with an upward normal, so a new jump needs a landing first.
         isFalling = true;
-        GetComponent<Rigidbody>().GetComponent<Rigidbody>().AddRelativeForce(new Vector3(0f, jumpForce, 0f));
+        GetComponent<Rigidbody>().AddRelativeForce(new Vector3(0f, jumpForce, 0f));
     }
 
     //Interacts with the items on the ground

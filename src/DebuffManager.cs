@@ -89,7 +89,7 @@ public class DebuffManager : MonoBehaviour {
 
 		case "just killed":
 			Just_Killed_Debuff justKilled;
-			justKilled = gameObject.gameObject.AddComponent<Just_Killed_Debuff>();
+			justKilled = gameObject.AddComponent<Just_Killed_Debuff>();
 			justKilled.SetDuration(duration);
 			justKilled.ExecuteDebuff();
 			break;

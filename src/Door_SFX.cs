@@ -8,7 +8,7 @@ public class Door_SFX : MonoBehaviour {
 	void Start () 
 	{
         // A random offset from 0 to 5.4 s keeps doors that load together from creaking in step.
-        randomStartTime = UnityEngine.Random.Range(0.0f, 5.4f);
+        randomStartTime = Random.Range(0.0f, 5.4f);
         GetComponent<AudioSource>().time = randomStartTime;
 	}
 	

@@ -100,7 +100,7 @@ public class GhostController : Photon.MonoBehaviour
             GetComponent<Rigidbody>().velocity = new Vector3(0, GetComponent<Rigidbody>().velocity.y, 0);
             GetComponent<Rigidbody>().AddRelativeForce(moveDirection * movementSpeed, ForceMode.VelocityChange);
             // Empty move step sound was creating a nullreference exception on Title screen.
-            if ((footStepSound1) != null)
+            if (footStepSound1 != null)
             {
                 PlayFootsteps();
             }

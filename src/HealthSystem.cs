@@ -125,7 +125,7 @@ public class HealthSystem : Photon.MonoBehaviour
     void SpawnGhost()
     {
         PhotonView v = GetComponent<PhotonView>();
-        if (v != null && v.isMine != false)
+        if (v != null && v.isMine)
         {
             Debug.Log("SPAWNING GHOST");
             this.GetComponentInChildren<Camera>().enabled = false;

@@ -34,7 +34,7 @@ public class SpawnCamera : MonoBehaviour
     void OnGUI()
     {
         // A label 300 wide, starting 150 left of centre and 100 below it.
-        GUI.Label(new Rect(Screen.width / 2 - 1 * (150), Screen.height / 2 + (100), 300, 300), message);
+        GUI.Label(new Rect(Screen.width / 2 - 150, Screen.height / 2 + 100, 300, 300), message);
     }
 
 }
