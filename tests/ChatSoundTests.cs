@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 15 and 16: chat and sound.</summary>
+/// <summary>Chat and sound.</summary>
 public class ChatSoundTests
 {
     static void Say(World w, string text)

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 7: picking items up, selecting them and throwing them; the inventory's rules.</summary>
+/// <summary>Picking items up, selecting them and throwing them; the inventory's rules.</summary>
 public class ItemsTests
 {
     static string Selected(GameObject player) => player.GetComponent<Inventory>().GetObjectInInventory();

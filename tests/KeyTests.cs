@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 10: keys, the exit door and the objectives; ObjectiveLayout's order.</summary>
+/// <summary>Keys, the exit door and the objectives; ObjectiveLayout's order.</summary>
 public class KeyTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityStandardAssets.Characters.FirstPerson;
 using Xunit;
 
-/// <summary>Jobs 11 and 12: the killer's attack, death and the ghost.</summary>
+/// <summary>The killer's attack, death and the ghost.</summary>
 public class KillerTests
 {
     static List<string> Watch(World w, int frames)

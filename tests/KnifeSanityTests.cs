@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandardAssets.Characters.FirstPerson;
 using Xunit;
 
-/// <summary>Jobs 13 and 14: the knife of the last survivor; sanity.</summary>
+/// <summary>The knife of the last survivor; sanity.</summary>
 public class KnifeSanityTests
 {
     [Fact]

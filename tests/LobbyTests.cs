@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1 to 3: the lobby, joining a room and spawning.</summary>
+/// <summary>The lobby, joining a room and spawning.</summary>
 public class LobbyTests
 {
     static Room RoomOf(World w)

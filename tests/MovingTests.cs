@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityStandardAssets.Characters.FirstPerson;
 using Xunit;
 
-/// <summary>Job 5: moving, looking, sprinting and quitting.</summary>
+/// <summary>Moving, looking, sprinting and quitting.</summary>
 public class MovingTests
 {
     [Fact]

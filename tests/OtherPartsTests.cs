@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 17: the smaller parts, each doing what its code says when attached.</summary>
+/// <summary>The smaller parts, each doing what its code says when attached.</summary>
 public class OtherPartsTests
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 4: the round, driven by PlayerManager on the master client.</summary>
+/// <summary>The round, driven by PlayerManager on the master client.</summary>
 public class RoundTests
 {
     static int? KillerView(World w) => Play.Killer(w)?.GetComponent<PhotonView>().viewID;

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 8 and 9: a thrown item stuns another player; the flashlight.</summary>
+/// <summary>A thrown item stuns another player; the flashlight.</summary>
 public class StunFlashlightTests
 {
     [Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 6: using the house's doors, lamp and table with E, and the crosshair over them.</summary>
+/// <summary>Using the house's doors, lamp and table with E, and the crosshair over them.</summary>
 public class UsingTests
 {
     [Fact]
